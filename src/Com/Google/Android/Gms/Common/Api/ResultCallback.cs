@@ -1,0 +1,10 @@
+/*
+ * Generic callback whose onResult receives a value constrained to Result.
+ */
+using Com.Google.Android.Gms.Common.Api;
+
+namespace Com.Google.Android.Gms.Common.Api {
+	public interface ResultCallback<R> where R: Result {
+		void onResult(R arg_Result_1);
+	}
+}

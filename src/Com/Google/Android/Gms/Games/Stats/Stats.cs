@@ -1,0 +1,16 @@
+/*
+ * loadPlayerStats takes the API client and a flag and returns a pending result;
+ * Stats_LoadPlayerStatsResult adds getPlayerStats to Result.
+ */
+using UnityEngine;
+using Com.Google.Android.Gms.Common.Api;
+
+namespace Com.Google.Android.Gms.Games.Stats {
+	public interface Stats {
+		PendingResult<Stats_LoadPlayerStatsResultObject> loadPlayerStats(GoogleApiClient arg_GoogleApiClient_1, bool arg_bool_2);
+	}
+
+	public interface Stats_LoadPlayerStatsResult : Result {
+		PlayerStats getPlayerStats();
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class EffectMain : MonoBehaviour
+{
+	void Start ()
+    {
+        transform.SetParent(World.instance.TemporaryObjectsParent, true);
+    }
+}

@@ -1,0 +1,25 @@
+using UnityEngine;
+
+public class PlayerBallLightning : MonoBehaviour 
+{
+	void Start () 
+	{
+        Destroy(this, 0.001F);
+	}
+
+    void OnTriggerEnter(Collider col)
+    {
+        if (col.CompareTag("Destructible"))
+        {
+            DestructibleMain destructibleMain = col.GetComponent<DestructibleMain>();
+
+            if (destructibleMain != null)
+                destructibleMain.DestructibleDestroyed(500, transform.position, 4);
+            else
+            {
+                destructibleMain = col.transform.parent.gameObject.GetComponent<DestructibleMain>();
+                destructibleMain.DestructibleDestroyed(500, transform.position, 4);
+            }
+        }
+    }
+}
