@@ -84,7 +84,7 @@ public class PlayerBall : MonoBehaviour {
 	private Vector3 _previousFixedDeltaPosition = Vector3.zero;
 
 	private PlayerBallMesh _ballMesh = null;
-	private BallSpecialType _ballSpecialType = BallSpecialType.normal;
+	private BallSpecialType _ballSpecialType = BallSpecialType.standard;
 
 	public Vector3 BallVelocity {
 		get {
@@ -320,7 +320,7 @@ public class PlayerBall : MonoBehaviour {
 		PlayerMain.instance.PlayerCamera.ShakeForTime (HAIL_WHOLE_LENGTH);
 		_ballMesh.Special ();
 		ResetTimer ();
-		if (_ballSpecialType == BallSpecialType.normal) {
+		if (_ballSpecialType == BallSpecialType.standard) {
 			BasicSpecial (2f + PlayerUpgradesController.Current_ExplosionRangeModifier ().UpgradeAmountFloat);
 		} else if (_ballSpecialType == BallSpecialType.clone) {
 			BasicSpecial (2f + PlayerUpgradesController.Current_ExplosionRangeModifier ().UpgradeAmountFloat);

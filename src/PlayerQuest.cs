@@ -234,7 +234,7 @@ public class PlayerQuestsController : MonoBehaviour
         {
             if(previousStatus != CurrentQuestGoal(questNr))
             {
-                if(Instance._currentLevelScriptable.Quests[questNr].QuestType == LevelQuestType.getXPoints)
+                if(Instance._currentLevelScriptable.Quests[questNr].QuestType == LevelQuestType.getXScore)
                 {
                     UI.instance.SetScore(CurrentQuestGoal(questNr), CurrentQuestGoal(questNr));
                     World.instance.EndGame(true);
@@ -272,7 +272,7 @@ public class PlayerQuestsController : MonoBehaviour
             }
         }
 
-        if (CurrentQuest(questNr).QuestType != LevelQuestType.getXPoints)
+        if (CurrentQuest(questNr).QuestType != LevelQuestType.getXScore)
         {
             if (CheckGoalForInGamePopup(previousStatus, CurrentQuestStatus(questNr), CurrentQuestGoal(questNr)))
             {
@@ -332,7 +332,7 @@ public class PlayerQuestsController : MonoBehaviour
 
 	private void AddQuestEvent(int questNr, LevelQuestType questType)
 	{
-        if (questType == LevelQuestType.getXPoints)
+        if (questType == LevelQuestType.getXScore)
         {
             _onAddScore += (amount) => { AddGoal(questNr, amount); };
         }

@@ -141,6 +141,12 @@ public class Room_Exit : MonoBehaviour
         _Animator.SetTrigger("Open");
     }
 
+    // The exit's forced-movement trigger sends "Used" when the ball enters it.
+    private void Used()
+    {
+        Shoot();
+    }
+
     public void Shoot()
     {
         PlayerTutorial.Exit2Tutorial(transform);

@@ -65,7 +65,7 @@ public class UIPlayerQuestField : MonoBehaviour
 
         _DiamondAmount.text = scriptable.RewardAmount.ToString();
 
-        if(scriptable.RewardType == RewardType.Diamond)
+        if(scriptable.RewardType == LevelQuestRewardType.diamond)
         {
             _DiamondIcon.enabled = true;
             _StarIcon.enabled = false;
@@ -133,7 +133,7 @@ public class UIPlayerQuestField : MonoBehaviour
 
     public void Evt_AddDiamonds()
     {
-        if(_scriptable.RewardType == RewardType.Diamond)
+        if(_scriptable.RewardType == LevelQuestRewardType.diamond)
         {
             UI.instance.RewardCoin(_scriptable.RewardAmount, 0.5f, false);
         }

@@ -42,7 +42,7 @@ public class UIPlayerQuestPopup : MonoBehaviour
 
         _DiamondAmount.text = scriptable.RewardAmount.ToString();
 
-        if (scriptable.RewardType == RewardType.Diamond)
+        if (scriptable.RewardType == LevelQuestRewardType.diamond)
         {
             _DiamondIcon.enabled = true;
             _StarIcon.enabled = false;
