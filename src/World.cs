@@ -181,22 +181,18 @@ public class World : MonoBehaviour
     #region Special charge
 
     /// <summary>
-    /// The ball calls this each second it spends in the room. While the special is not ready the
-    /// charge grows; full, it restarts and the UI's special becomes ready. When the UI no longer
-    /// reports ready after that, the special was used.
+    /// The ball calls this each second it spends in the room. Until the run ends and while the
+    /// special is not ready the charge grows; full, it restarts and the UI's special becomes ready
+    /// (using it clears that, and the charge grows again).
     /// </summary>
     public void AddToExploSecond()
     {
-        if (UI.instance.ExploReady)
+        if (_gameEnded || UI.instance.ExploReady)
         {
             return;
         }
 
-        if (_exploReadyGiven)
-        {
-            _exploReadyGiven = false;
-            _explosionsUsed++;
-        }
+        CountUsedSpecial();
 
         _exploSecond++;
 
@@ -205,6 +201,18 @@ public class World : MonoBehaviour
             _exploSecond = 0;
             _exploReadyGiven = true;
             UI.instance.ExploReady = true;
+        }
+    }
+
+    /// <summary>
+    /// The special this World made ready is no longer ready: it was used.
+    /// </summary>
+    private void CountUsedSpecial()
+    {
+        if (_exploReadyGiven && !UI.instance.ExploReady)
+        {
+            _exploReadyGiven = false;
+            _explosionsUsed++;
         }
     }
 
@@ -312,6 +320,8 @@ public class World : MonoBehaviour
             return;
         }
         _gameEnded = true;
+
+        CountUsedSpecial();
 
         PlayerMain.instance.EndGame();
         int shakesLeft = PlayerMain.instance.ShakeCount;
