@@ -295,6 +295,7 @@ public static class Scenes
         ball.tag = "Player";
         PlayerBall script = ball.AddComponent<PlayerBall>();
         Rigidbody body = ball.AddComponent<Rigidbody>();
+        body.drag = 0.5f;
         SphereCollider collider = ball.AddComponent<SphereCollider>();
         collider.radius = 0.5f;
         collider.isTrigger = !artificial;
@@ -410,12 +411,15 @@ public static class Scenes
     static GameObject Destructibles(int theme)
     {
         GameObject room = Prefab("Destructibles" + (theme + 1), typeof(Room_Destructibles));
-        Vector3[] places = { new Vector3(3f, 0.5f, -2f), new Vector3(5f, 0.5f, 2f), new Vector3(7f, 0.5f, -1f), new Vector3(9f, 0.5f, 2.5f), new Vector3(10f, 0.5f, -3f) };
+        Vector3[] places = { new Vector3(6f, 0.5f, 0f), new Vector3(3f, 0.5f, 1f), new Vector3(3f, 0.5f, -1f), new Vector3(4.5f, 0.5f, 1f), new Vector3(4.5f, 0.5f, -1f) };
         for (int i = 0; i < places.Length; i++)
         {
             GameObject crate = Obj("Crate" + (i + 1), room.transform);
             crate.transform.localPosition = places[i];
-            Destructible(crate, 10, crate.AddComponent<Rigidbody>()).AddComponent<BoxCollider>().size = new Vector3(1.2f, 1f, 1.2f);
+            Rigidbody body = crate.AddComponent<Rigidbody>();
+            body.mass = 4f;
+            body.drag = 2f;
+            Destructible(crate, 10, body).AddComponent<BoxCollider>().size = new Vector3(1.2f, 1f, 1.2f);
             for (int p = 0; p < 2; p++)
             {
                 GameObject piece = Obj("Piece" + (p + 1), crate.transform);
@@ -426,6 +430,7 @@ public static class Scenes
         GameObject exitSpot = Obj("ExitSpot", room.transform);
         exitSpot.transform.localPosition = new Vector3(12f, 0.5f, 0f);
         Set(room.GetComponent<Room_Destructibles>(), "_ThemeNr", (Themes)theme);
+        Set(room.GetComponent<Room_Destructibles>(), "_PercentageOfObjectsDestroyedNeedeToProceedToNextRoom", 0.5f);
         Set(room.GetComponent<Room_Destructibles>(), "_RoomExit", Exit(exitSpot));
         return room;
     }
@@ -488,7 +493,7 @@ public static class Scenes
     {
         switch (levelNr % 4)
         {
-            case 0: return Asset<LevelQuestScriptable>("Quest" + levelNr, "_PlayerQuestType", LevelQuestType.getXScore, "_Goal", 200 + 50 * levelNr, "_Description", "Score {0} points", "_RewardType", LevelQuestRewardType.diamond, "_DiamondReward", 10);
+            case 0: return Asset<LevelQuestScriptable>("Quest" + levelNr, "_PlayerQuestType", LevelQuestType.getXScore, "_Goal", 300 + 50 * levelNr, "_Description", "Score {0} points", "_RewardType", LevelQuestRewardType.diamond, "_DiamondReward", 10);
             case 1: return Asset<LevelQuestScriptable>("Quest" + levelNr, "_PlayerQuestType", LevelQuestType.useShakeXTimes, "_Goal", 2, "_Description", "Shake {0} times", "_RewardType", LevelQuestRewardType.diamond, "_DiamondReward", 5);
             case 2: return Asset<LevelQuestScriptable>("Quest" + levelNr, "_PlayerQuestType", LevelQuestType.goThroughXRooms, "_Goal", 1, "_Description", "Go through {0} rooms", "_RewardType", LevelQuestRewardType.diamond, "_DiamondReward", 15);
             default: return Asset<LevelQuestScriptable>("Quest" + levelNr, "_PlayerQuestType", LevelQuestType.useXExplosions, "_Goal", 1, "_Description", "Use {0} specials", "_RewardType", LevelQuestRewardType.diamond, "_DiamondReward", 10);
@@ -514,7 +519,7 @@ public static class Scenes
     {
         GameObject mesh = Prefab("BallMesh" + name, typeof(PlayerBallMesh));
         return Asset<PlayerBallScriptable>(name, "_BallName", name, "_BallDescription", name, "_BallMesh", mesh, "_BallSpecialType", type,
-            "_BallSkinCost", cost, "_BallSpecialCharge", 8, "_VisualEffects", new[] { Effect(name + "Special"), Effect(name + "Special2") },
+            "_BallSkinCost", cost, "_BallSpecialCharge", 4, "_VisualEffects", new[] { Effect(name + "Special"), Effect(name + "Special2") },
             "_BallUpgrades", upgrades, "_BallSpecialScriptable", Asset<PlayerUpgradeSpecialListScriptable>(name + "Special"));
     }
 
