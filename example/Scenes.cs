@@ -390,6 +390,14 @@ public static class Scenes
         GameObject entry = Obj("RoomEntry", walls.transform);
         entry.transform.localPosition = new Vector3(0.5f, 0.5f, 0f);
         Set(walls.GetComponent<Room_Walls>(), "_RoomEntry", entry.transform);
+        // The floor is a flipper too: pressed, it grows from the floor and knocks what lies on it.
+        GameObject flipper = Obj("Flipper", walls.transform);
+        flipper.transform.localPosition = new Vector3(6f, 0f, 0f);
+        flipper.transform.localScale = new Vector3(12f, 0.05f, 10f);
+        BoxCollider pad = flipper.AddComponent<BoxCollider>();
+        pad.center = new Vector3(0f, 0.5f, 0f);
+        pad.enabled = false;
+        Set(flipper.AddComponent<RoomFlipper>(), "_FlipperCollider", pad);
         BoxCollider inside = Obj("Inside", walls.transform, typeof(RoomInsideTrigger)).AddComponent<BoxCollider>();
         inside.isTrigger = true;
         inside.center = new Vector3(6f, 2f, 0f);
@@ -427,6 +435,14 @@ public static class Scenes
                 Destructible(piece, 20, null).AddComponent<BoxCollider>().size = new Vector3(1f, 0.5f, 1f);
             }
         }
+        GameObject animal = Obj("Animal", room.transform, typeof(Animator));
+        animal.tag = PrefabController.TAG_CHARACTER;
+        animal.transform.localPosition = new Vector3(1.5f, 0.5f, 0f);
+        BoxCollider animalCollider = animal.AddComponent<BoxCollider>();
+        animalCollider.isTrigger = true;
+        Character character = animal.AddComponent<Character>();
+        Set(character, "_CharacterAnimator", animal.GetComponent<Animator>());
+        Set(character, "_CharacterCollider", animalCollider);
         GameObject exitSpot = Obj("ExitSpot", room.transform);
         exitSpot.transform.localPosition = new Vector3(12f, 0.5f, 0f);
         Set(room.GetComponent<Room_Destructibles>(), "_ThemeNr", (Themes)theme);
@@ -488,14 +504,15 @@ public static class Scenes
 
     // ---- scriptable assets ----
 
-    // Quests across the levels: score, shakes, rooms, specials, in turn; goals a run can reach.
+    // Quests across the levels: score, shakes, rooms, specials, animals, in turn; goals a run can reach.
     static LevelQuestScriptable Quest(int levelNr)
     {
-        switch (levelNr % 4)
+        switch (levelNr % 5)
         {
-            case 0: return Asset<LevelQuestScriptable>("Quest" + levelNr, "_PlayerQuestType", LevelQuestType.getXScore, "_Goal", 300 + 50 * levelNr, "_Description", "Score {0} points", "_RewardType", LevelQuestRewardType.diamond, "_DiamondReward", 10);
+            case 0: return Asset<LevelQuestScriptable>("Quest" + levelNr, "_PlayerQuestType", LevelQuestType.getXScore, "_Goal", 1000 + 100 * levelNr, "_Description", "Score {0} points", "_RewardType", LevelQuestRewardType.diamond, "_DiamondReward", 10);
             case 1: return Asset<LevelQuestScriptable>("Quest" + levelNr, "_PlayerQuestType", LevelQuestType.useShakeXTimes, "_Goal", 2, "_Description", "Shake {0} times", "_RewardType", LevelQuestRewardType.diamond, "_DiamondReward", 5);
             case 2: return Asset<LevelQuestScriptable>("Quest" + levelNr, "_PlayerQuestType", LevelQuestType.goThroughXRooms, "_Goal", 1, "_Description", "Go through {0} rooms", "_RewardType", LevelQuestRewardType.diamond, "_DiamondReward", 15);
+            case 4: return Asset<LevelQuestScriptable>("Quest" + levelNr, "_PlayerQuestType", LevelQuestType.hitXAnimals, "_Goal", 3, "_Description", "Hit {0} animals", "_RewardType", LevelQuestRewardType.diamond, "_DiamondReward", 10);
             default: return Asset<LevelQuestScriptable>("Quest" + levelNr, "_PlayerQuestType", LevelQuestType.useXExplosions, "_Goal", 1, "_Description", "Use {0} specials", "_RewardType", LevelQuestRewardType.diamond, "_DiamondReward", 10);
         }
     }

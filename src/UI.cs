@@ -546,6 +546,7 @@ public class UI : MonoBehaviour
     public void Evt_ResultsScreen_PlayAgain()
     {
         FadeOut_Transparency_CanvasGroup(_ResultsScreen.MainCanvasGroup, 0.2f);
+        UINavigation.TurnOff();
 
         PlayerQuestsController.StartRun();
         PlayerMain.instance.ShootAfterDelay(0.5f);

@@ -310,8 +310,8 @@ public class World : MonoBehaviour
     /// <summary>
     /// Ends the run once: the balls stop, shakes go to zero, the pooled hit texts are hidden and
     /// taken back from the World, the run is reported (a level completed when the score quest was
-    /// met, a failed room otherwise), the score is posted, the data saved and the results screen
-    /// starts.
+    /// met, a failed room otherwise), the score is posted, the data saved, and the results screen
+    /// starts with the navigation beside it, so the diamonds can be spent before playing again.
     /// </summary>
     public void EndGame(bool viaScoreQuest)
     {
@@ -349,6 +349,7 @@ public class World : MonoBehaviour
 
         UI.instance.SaveData();
 
+        UINavigation.TurnOn();
         UI.instance.ResultsScreen.StartEndScreen(true, viaScoreQuest);
     }
 }
