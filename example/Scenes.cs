@@ -419,7 +419,7 @@ public static class Scenes
     static GameObject Destructibles(int theme)
     {
         GameObject room = Prefab("Destructibles" + (theme + 1), typeof(Room_Destructibles));
-        Vector3[] places = { new Vector3(6f, 0.5f, 0f), new Vector3(3f, 0.5f, 1f), new Vector3(3f, 0.5f, -1f), new Vector3(4.5f, 0.5f, 1f), new Vector3(4.5f, 0.5f, -1f) };
+        Vector3[] places = { new Vector3(6f, 0.5f, 0f), new Vector3(3f, 0.5f, 1f), new Vector3(3f, 0.5f, -1f), new Vector3(9f, 0.5f, 1f), new Vector3(9f, 0.5f, -1f) };
         for (int i = 0; i < places.Length; i++)
         {
             GameObject crate = Obj("Crate" + (i + 1), room.transform);
@@ -446,7 +446,7 @@ public static class Scenes
         GameObject exitSpot = Obj("ExitSpot", room.transform);
         exitSpot.transform.localPosition = new Vector3(12f, 0.5f, 0f);
         Set(room.GetComponent<Room_Destructibles>(), "_ThemeNr", (Themes)theme);
-        Set(room.GetComponent<Room_Destructibles>(), "_PercentageOfObjectsDestroyedNeedeToProceedToNextRoom", 0.5f);
+        Set(room.GetComponent<Room_Destructibles>(), "_PercentageOfObjectsDestroyedNeedeToProceedToNextRoom", 0.3f);
         Set(room.GetComponent<Room_Destructibles>(), "_RoomExit", Exit(exitSpot));
         return room;
     }

@@ -230,6 +230,15 @@ public class PlayerQuestsController : MonoBehaviour
 
         ProgressStateController.PersistentData._themeProgresses[Instance._currentTheme]._levelProgress[Instance._currentLevel]._questStatus[questNr] += amount;
 
+        // Before a met goal moves the quests on to the next level.
+        if (CurrentQuest(questNr).QuestType != LevelQuestType.getXScore)
+        {
+            if (CheckGoalForInGamePopup(previousStatus, CurrentQuestStatus(questNr), CurrentQuestGoal(questNr)))
+            {
+                Instance.AddQuestPopupToQueue(CurrentQuest(questNr), CurrentQuestStatus(questNr));
+            }
+        }
+
         if (CurrentQuestStatus(questNr) >= CurrentQuestGoal(questNr))
         {
             if(previousStatus != CurrentQuestGoal(questNr))
@@ -269,14 +278,6 @@ public class PlayerQuestsController : MonoBehaviour
 
 					UI.instance.SaveData();
 				}
-            }
-        }
-
-        if (CurrentQuest(questNr).QuestType != LevelQuestType.getXScore)
-        {
-            if (CheckGoalForInGamePopup(previousStatus, CurrentQuestStatus(questNr), CurrentQuestGoal(questNr)))
-            {
-                Instance.AddQuestPopupToQueue(CurrentQuest(questNr), CurrentQuestStatus(questNr));
             }
         }
     }

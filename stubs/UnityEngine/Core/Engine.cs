@@ -98,6 +98,7 @@ namespace UnityEngine
             Time.time = Time.unscaledTime = Time.deltaTime = Time.unscaledDeltaTime = 0f; Time.frameCount = 0; Time.fixedDeltaTime = 0.02f;
             _levelLoadTime = 0f; _fixedAccumulator = 0f; _loading = false;
             SceneManagement.SceneManager.ResetScenes();
+            Physics.Reset();
             PlayerPrefs.Unload();
             Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
             Debug.errors.Clear();

@@ -25,6 +25,12 @@ namespace UnityEngine
 
         #region Simulation
 
+        // A fresh game (EngineLoop.Reset) starts with nothing touching.
+        internal static void Reset()
+        {
+            s_Touching.Clear();
+        }
+
         public static void Simulate(float step)
         {
             var movers = new Dictionary<Rigidbody, List<Entry>>(ReferenceEqualityComparer.Instance);

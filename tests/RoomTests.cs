@@ -1,0 +1,166 @@
+// Jobs 6 to 12: a run from the quest screen's confirm into the room, play, shake, special, the
+// exit to the next room, the end of the run with its results, and the level quests.
+using System;
+using UnityEngine;
+using Xunit;
+using Random = UnityEngine.Random;
+
+public class RoomTests
+{
+    // A fresh game (seeded, so the room plays the same each time) in the room of the given level.
+    static string EnterRoom(int levelNr = 1)
+    {
+        string folder = Play.Start();
+        if (levelNr > 1)
+        {
+            // Progress from earlier play: the levels up to this one are unlocked.
+            for (int i = 1; i < levelNr; i++)
+            {
+                ProgressStateController.PersistentData._themeProgresses[0]._levelProgress[i]._unlocked = true;
+            }
+            ProgressStateController.PersistentData._highestLevel = levelNr - 1;
+            UI.instance.SaveData();
+            Play.Start(folder);
+        }
+        Random.InitState(7);
+        Play.Tap("LevelButton" + levelNr + "/Button", "Evt_Clicked");
+        Play.Tap("Confirm");
+        Host.Wait(5f);
+        return folder;
+    }
+
+    // Waits (up to the time given) until the condition holds.
+    static bool WaitFor(Func<bool> condition, float seconds)
+    {
+        for (float t = 0; t < seconds && !condition(); t += Host.FRAME)
+        {
+            EngineLoop.Step(Host.FRAME);
+        }
+        return condition();
+    }
+
+    // The special, pressed when charged and the ball is beside a crate's pieces.
+    static void SpecialNearCrates()
+    {
+        Assert.True(WaitFor(() => UI.instance.ExploReady && Array.FindAll(UnityEngine.Object.FindObjectsOfType<DestructibleMain>(),
+            d => d.Points >= 20 && Vector3.Distance(d.transform.position, PlayerBall.instance.transform.position) < 2f).Length >= 2, 20f));
+        Play.Tap("Special");
+    }
+
+    [Fact]
+    public void Job06_ConfirmBuildsTheLevelsRoomAndShootsTheBallIn()
+    {
+        EnterRoom();
+
+        Assert.NotNull(World.instance.CurrentRoom);
+        Assert.Same(ProgressStateController.ThemesInProgressOrder[0].Levels[0], PlayerQuestsController.CurrentLevelScriptable);
+        Assert.True(PlayerBall.instance.IsInsideRoom);
+        Vector3 ball = PlayerBall.instance.transform.position;
+        Assert.InRange(ball.x, 0f, 12f);
+        Assert.InRange(ball.z, -5f, 5f);
+        Assert.False(Play.Shown("Start"));
+        Assert.Empty(Debug.errors);
+    }
+
+    [Fact]
+    public void Job07_HitsScoreWithHitTextsAndTheFlipperKnocksTheBall()
+    {
+        EnterRoom();
+
+        Assert.True(World.instance.TrueScore > 0);
+        Assert.Equal(World.instance.TrueScore.ToString(), Play.Text("Game/Score"));
+        Assert.True(WaitFor(() => Play.Shown("HitScore"), 5f));
+
+        Assert.True(WaitFor(() => PlayerBall.instance.BallVelocity.magnitude < 1f && PlayerBall.instance.transform.position.y < 0.3f, 20f));
+        Play.Tap("UI", "Evt_GameScreen_Flipper_PointerDown", 0.3f);
+        Assert.True(PlayerBall.instance.BallVelocity.magnitude > 5f);
+        Play.Tap("UI", "Evt_GameScreen_Flipper_PointerUp");
+    }
+
+    [Fact]
+    public void Job08_ShakePushesTheBallAndShakeLootAddsOne()
+    {
+        EnterRoom();
+        int shakes = PlayerMain.instance.ShakeCount;
+        Assert.True(WaitFor(() => PlayerBall.instance.BallVelocity.magnitude < 1f, 20f));
+
+        Play.Tap("Shake", wait: 0.05f);
+
+        Assert.Equal(shakes - 1, PlayerMain.instance.ShakeCount);
+        Assert.True(PlayerBall.instance.BallVelocity.magnitude > 5f);
+
+        PlayerMain.instance.AddRoomLoot(UnityEngine.Object.Instantiate(PrefabController.ShakeInRoom, PlayerBall.instance.transform.position, Quaternion.identity));
+        PlayerMain.instance.CollectAllLoot();
+        Assert.True(WaitFor(() => PlayerMain.instance.ShakeCount == shakes, 3f));
+    }
+
+    [Fact]
+    public void Job09_ChargedSpecialBreaksCratesRestartsTheChargeAndCountsForTheQuest()
+    {
+        EnterRoom(4);
+        Assert.Equal(LevelQuestType.useXExplosions, PlayerQuestsController.CurrentQuest(0).QuestType);
+
+        SpecialNearCrates();
+
+        Assert.False(UI.instance.ExploReady);
+        Assert.NotEqual("0", Play.Text("Game/Goal").Split(' ')[0]);
+        Assert.Equal(1, ProgressStateController.PersistentData._themeProgresses[0]._levelProgress[3]._questStatus[0]);
+        Assert.True(ProgressStateController.PersistentData._themeProgresses[0]._levelProgress[4]._unlocked);
+        Assert.True(WaitFor(() => UI.instance.ExploReady, 6f));
+    }
+
+    [Fact]
+    public void Job10_EnoughBrokenOpensTheExitAndContinueBringsTheNextRoom()
+    {
+        EnterRoom();
+        Room first = World.instance.CurrentRoom;
+
+        SpecialNearCrates();
+        Assert.True(WaitFor(() => Play.Shown("Summary/Continue"), 30f));
+        Assert.True(UI.instance.IsBetweenRooms);
+
+        Play.Tap("Summary/Continue", wait: 3f);
+
+        Assert.True(first == null);
+        Assert.NotNull(World.instance.CurrentRoom);
+        Assert.False(UI.instance.IsBetweenRooms);
+        Assert.Equal("0 / 4", Play.Text("Game/Goal"));
+    }
+
+    [Fact]
+    public void Job11_AStoppedBallEndsTheRunTheChestPaysAndTapPlaysAgain()
+    {
+        string folder = EnterRoom();
+        World run = World.instance;
+
+        Assert.True(WaitFor(() => Play.Shown("Results/Tap"), 40f));
+        Assert.True(WaitFor(() => UI.instance.CoinCount > 0, 10f));
+        Host.Wait(2f);
+        Assert.Equal(run.TrueScore.ToString(), Play.Text("Results/Score"));
+        Assert.Equal(UI.instance.CoinCount.ToString(), Play.Text("Results/Diamonds"));
+        Assert.Equal(UI.instance.CoinCount, (int)Play.Saved(folder)["_coinCount"]);
+
+        Play.Tap("Results/Tap", wait: 3f);
+
+        Assert.NotSame(run, World.instance);
+        Assert.False(Play.Shown("Results/Tap"));
+        Assert.True(PlayerBall.instance.BallVelocity.magnitude > 0f);
+    }
+
+    [Fact]
+    public void Job12_ShakeQuestShowsPopupsAtHalfAndFullAndUnlocksTheNextLevel()
+    {
+        string folder = EnterRoom(2);
+        Assert.Equal(LevelQuestType.useShakeXTimes, PlayerQuestsController.CurrentQuest(0).QuestType);
+
+        Play.Tap("Shake");
+        Assert.True(Play.Shown("QuestPopup"));
+        Assert.Equal("1 ", Play.Text("QuestPopup/QuestStatus"));
+        Play.Tap("QuestPopup/Dismiss", wait: 2f);
+
+        Play.Tap("Shake");
+        Assert.True(WaitFor(() => Play.Shown("QuestPopup"), 2f));
+        Assert.True(ProgressStateController.PersistentData._themeProgresses[0]._levelProgress[2]._unlocked);
+        Assert.True((bool)Play.Saved(folder)["_progressState"]["_themeProgresses"][0]["_levelProgress"][2]["_unlocked"]);
+    }
+}
