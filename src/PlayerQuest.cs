@@ -230,12 +230,12 @@ public class PlayerQuestsController : MonoBehaviour
 
         ProgressStateController.PersistentData._themeProgresses[Instance._currentTheme]._levelProgress[Instance._currentLevel]._questStatus[questNr] += amount;
 
-        // Before a met goal moves the quests on to the next level.
+        // Before a met goal moves the quests on to the next level; the status shown stops at the goal.
         if (CurrentQuest(questNr).QuestType != LevelQuestType.getXScore)
         {
             if (CheckGoalForInGamePopup(previousStatus, CurrentQuestStatus(questNr), CurrentQuestGoal(questNr)))
             {
-                Instance.AddQuestPopupToQueue(CurrentQuest(questNr), CurrentQuestStatus(questNr));
+                Instance.AddQuestPopupToQueue(CurrentQuest(questNr), Mathf.Min(CurrentQuestStatus(questNr), CurrentQuestGoal(questNr)));
             }
         }
 
