@@ -1,0 +1,158 @@
+// Jobs 1-5, 19 and 20: the start screen, kept progress, settings, themes, levels, hints, screenshot.
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+public class StartAndProgressTests
+{
+    const string Levels = "UI/Start/Levels/LevelButton";
+
+    [Fact]
+    public void Start_ShowsThemeOneLevelButtonsWithLocks()
+    {
+        Play.Start();
+
+        Assert.Null(Host.Find("Splash"));
+        Assert.Equal(0, ProgressStateController.CurrentThemeNr);
+        for (int i = 1; i <= 8; i++)
+        {
+            Assert.Equal(i.ToString(), Play.Text(Levels + i + "/Button/Nr"));
+            Assert.Equal(i > 1, Play.Shown(Levels + i + "/Button/Lock"));
+        }
+        Assert.Empty(Debug.errors);
+    }
+
+    [Fact]
+    public void Progress_ComesBackAfterRestart()
+    {
+        string folder = Play.Start();
+        Assert.Equal(0, PlayerQuestsController.CurrentTheme);
+        Assert.Equal(0, PlayerQuestsController.CurrentLevel);
+
+        UI.instance.AddCoin(100);
+        Assert.True(UI.BuySkin(1));
+        Assert.True(PlayerUpgradesController.BuyUpgrade(-1, 1));
+        Play.Tap("Navigation/Options");
+        Play.Tap("Settings/Panel/Sound");
+        Play.Tap("Settings/Panel/Close");
+        ProgressStateController.ResetWorldToCurrent();
+        Host.Wait(0.1f);
+        World.instance.AddScore(PlayerQuestsController.CurrentQuestGoal(0), false, Vector3.zero, false, true);
+        Host.Wait(1f);
+        int diamonds = UI.instance.CoinCount;
+        Play.Start(folder);
+
+        Assert.Equal(diamonds, UI.instance.CoinCount);
+        Assert.Equal(diamonds.ToString(), Play.Text("UI/Diamonds"));
+        Assert.True(UI.instance.BallAvailability[1]);
+        Assert.Equal(1, PlayerUpgradesController.CurrentUpgradeLevel(-1, 1));
+        Assert.False(UISettings.SoundOn);
+        Assert.True(PlayerTutorial.ResultsScreen);
+        Assert.Equal(1, PlayerQuestsController.CurrentLevel);
+        Assert.False(Play.Shown(Levels + "2/Button/Lock"));
+        Assert.True(Play.Shown(Levels + "3/Button/Lock"));
+        Assert.Empty(Debug.errors);
+    }
+
+    [Fact]
+    public void Settings_TogglesMuteAndAreSaved()
+    {
+        string folder = Play.Start();
+        AudioSource sound = (AudioSource)Host.Get(AudioManager.instance, "_SoundSource");
+        AudioSource music = (AudioSource)Host.Get(AudioManager.instance, "_MusicSource");
+        Assert.False(sound.mute);
+
+        Play.Tap("Navigation/Options", wait: 0.3f);
+        Play.Tap("Settings/Panel/Sound");
+        Play.Tap("Settings/Panel/Music");
+        Assert.True(sound.mute);
+        Assert.True(music.mute);
+        Play.Tap("Settings/Panel/Music");
+        Assert.False(music.mute);
+        Play.Tap("Settings/Panel/Close", wait: 0.3f);
+
+        Assert.False(Play.Shown("Settings/Panel"));
+        Assert.Equal(0, PlayerPrefs.GetInt(UISettings.PlayerPrefSoundOn, 1));
+        Assert.Equal(1, PlayerPrefs.GetInt(UISettings.PlayerPrefMusicOn, 0));
+        Play.Start(folder);
+        Assert.True(((AudioSource)Host.Get(AudioManager.instance, "_SoundSource")).mute);
+        Assert.False(((AudioSource)Host.Get(AudioManager.instance, "_MusicSource")).mute);
+    }
+
+    [Fact]
+    public void ThemeArrows_TurnToNextThemesAndStopAtTheEnds()
+    {
+        Play.Start();
+
+        Play.Tap("ThemeArrows/ThemeRight", wait: 0.7f);
+        Assert.Equal(1, ProgressStateController.CurrentThemeNr);
+        Assert.Equal("9", Play.Text(Levels + "1/Button/Nr"));
+        Assert.True(Play.Shown(Levels + "1/Button/Lock"));
+
+        Play.Tap("ThemeArrows/ThemeRight", wait: 0.7f);
+        Assert.Equal(2, ProgressStateController.CurrentThemeNr);
+        Assert.Equal("24", Play.Text(Levels + "8/Button/Nr"));
+        Assert.False(Host.Find("ThemeArrows/ThemeRight").GetComponent<UnityEngine.UI.Button>().interactable);
+        Play.Tap("UI/Start", "Evt_ThemeRightArrow", 0.7f);
+        Assert.Equal(2, ProgressStateController.CurrentThemeNr);
+
+        Play.Tap("ThemeArrows/ThemeLeft", wait: 0.7f);
+        Play.Tap("ThemeArrows/ThemeLeft", wait: 0.7f);
+        Assert.Equal(0, ProgressStateController.CurrentThemeNr);
+        Assert.Equal("1", Play.Text(Levels + "1/Button/Nr"));
+        Assert.False(Play.Shown(Levels + "1/Button/Lock"));
+        Assert.False(Host.Find("ThemeArrows/ThemeLeft").GetComponent<UnityEngine.UI.Button>().interactable);
+        Play.Tap("UI/Start", "Evt_ThemeLeftArrow", 0.7f);
+        Assert.Equal(0, ProgressStateController.CurrentThemeNr);
+    }
+
+    [Fact]
+    public void LevelButtons_OpenQuestOrLockedScreenAndCancelGoesBack()
+    {
+        Play.Start();
+
+        Play.Tap(Levels + "1/Button", "Evt_Clicked");
+        Assert.True(Play.Shown("Start/Quest"));
+        LevelQuestScriptable quest = ProgressStateController.CurrentTheme.Levels[0].Quests[0];
+        Assert.Equal(quest.ToString(), Play.Text("Quest/QuestField/QuestDescription"));
+        Assert.Equal("0 ", Play.Text("Quest/QuestField/QuestStatus"));
+        Assert.Equal("/ " + quest.Goal, Play.Text("Quest/QuestField/QuestGoal"));
+        Play.Tap("Quest/Cancel");
+        Assert.False(Play.Shown("Start/Quest"));
+        Assert.Equal(1f, Host.Find("Start/Levels").GetComponent<CanvasGroup>().alpha);
+
+        Play.Tap(Levels + "2/Button", "Evt_Clicked");
+        Assert.True(Play.Shown("Start/Locked"));
+        Assert.False(Play.Shown("Start/Quest"));
+        Play.Tap("Locked/Cancel");
+        Assert.False(Play.Shown("Start/Locked"));
+
+        Play.Tap(Levels + "1/Button", "Evt_Clicked");
+        Assert.True(Play.Shown("Start/Quest"));
+    }
+
+    [Fact]
+    public void Hint_ShowsOnceAndIsRemembered()
+    {
+        string folder = Play.Start();
+        File.WriteAllText(Path.Combine(folder, "playerData.json"), "{\"_tutorialOn\":{\"_letsSpendThoseDiamonds\":true}}");
+
+        Play.Start(folder);
+        Assert.Equal("Open the upgrades!", Play.Text("UI/Hint"));
+        Assert.True((bool)Play.Saved(folder)["_tutorialOn"]["_upgradeScreen"]);
+
+        Play.Start(folder);
+        Host.Wait(0.5f);
+        Assert.False(Play.Shown("UI/Hint"));
+    }
+
+    [Fact]
+    public void Screenshot_LandsWhereGetScreenshotPathNamesIt()
+    {
+        string folder = Play.Start();
+
+        string path = VoxelBusters.NativePlugins.Demo.Utility.GetScreenshotPath();
+        Assert.Equal(folder, Path.GetDirectoryName(path));
+        Assert.True(new FileInfo(path).Length > 0);
+    }
+}
