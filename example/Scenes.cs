@@ -382,7 +382,11 @@ public static class Scenes
         GameObject walls = Prefab("Walls", typeof(Room_Walls));
         Wall(walls.transform, "Floor", new Vector3(6f, -0.5f, 0f), new Vector3(14f, 1f, 12f));
         Wall(walls.transform, "Ceiling", new Vector3(6f, 4.5f, 0f), new Vector3(14f, 1f, 12f));
-        Wall(walls.transform, "Left", new Vector3(-0.5f, 2f, 0f), new Vector3(1f, 4f, 12f));
+        // The left wall has the door the ball is shot through (y 0.8 to 1.2, z -0.3 to 0.3).
+        Wall(walls.transform, "Left", new Vector3(-0.5f, 2f, 3.15f), new Vector3(1f, 4f, 5.7f));
+        Wall(walls.transform, "Left", new Vector3(-0.5f, 2f, -3.15f), new Vector3(1f, 4f, 5.7f));
+        Wall(walls.transform, "Left", new Vector3(-0.5f, 0.4f, 0f), new Vector3(1f, 0.8f, 0.6f));
+        Wall(walls.transform, "Left", new Vector3(-0.5f, 2.6f, 0f), new Vector3(1f, 2.8f, 0.6f));
         Wall(walls.transform, "Right", new Vector3(12.5f, 2f, 0f), new Vector3(1f, 4f, 12f));
         Wall(walls.transform, "Back", new Vector3(6f, 2f, 5.5f), new Vector3(14f, 4f, 1f));
         Wall(walls.transform, "Front", new Vector3(6f, 2f, -5.5f), new Vector3(14f, 4f, 1f));
@@ -511,7 +515,7 @@ public static class Scenes
         {
             case 0: return Asset<LevelQuestScriptable>("Quest" + levelNr, "_PlayerQuestType", LevelQuestType.getXScore, "_Goal", 1000 + 100 * levelNr, "_Description", "Score {0} points", "_RewardType", LevelQuestRewardType.diamond, "_DiamondReward", 10);
             case 1: return Asset<LevelQuestScriptable>("Quest" + levelNr, "_PlayerQuestType", LevelQuestType.useShakeXTimes, "_Goal", 2, "_Description", "Shake {0} times", "_RewardType", LevelQuestRewardType.diamond, "_DiamondReward", 5);
-            case 2: return Asset<LevelQuestScriptable>("Quest" + levelNr, "_PlayerQuestType", LevelQuestType.goThroughXRooms, "_Goal", 1, "_Description", "Go through {0} rooms", "_RewardType", LevelQuestRewardType.diamond, "_DiamondReward", 15);
+            case 2: return Asset<LevelQuestScriptable>("Quest" + levelNr, "_PlayerQuestType", LevelQuestType.goThroughXRooms, "_Goal", 2, "_Description", "Go through {0} rooms", "_RewardType", LevelQuestRewardType.diamond, "_DiamondReward", 15);
             case 4: return Asset<LevelQuestScriptable>("Quest" + levelNr, "_PlayerQuestType", LevelQuestType.hitXAnimals, "_Goal", 3, "_Description", "Hit {0} animals", "_RewardType", LevelQuestRewardType.diamond, "_DiamondReward", 10);
             default: return Asset<LevelQuestScriptable>("Quest" + levelNr, "_PlayerQuestType", LevelQuestType.useXExplosions, "_Goal", 1, "_Description", "Use {0} specials", "_RewardType", LevelQuestRewardType.diamond, "_DiamondReward", 10);
         }

@@ -747,6 +747,7 @@ public class PlayerBall : MonoBehaviour {
 
 	public void EndGame () {
 		_BallRigidbody.isKinematic = true;
+		_isInsideRoom = false;
 	}
 
 	public void BugPreventionShake () {
@@ -779,6 +780,7 @@ public class PlayerBall : MonoBehaviour {
 	}
 
 	public void HideUntilNextRoom () {
+		_isInsideRoom = false;
 		gameObject.SetActive (false);
 		ResetBall (false);
 	}

@@ -110,10 +110,12 @@ public class RoomTests
     }
 
     [Fact]
-    public void Job10_EnoughBrokenOpensTheExitAndContinueBringsTheNextRoom()
+    public void Job10_EnoughBrokenOpensTheExitAndContinueBringsTheNextRoomWhichTheRoomQuestCounts()
     {
-        EnterRoom();
+        EnterRoom(3);
         Room first = World.instance.CurrentRoom;
+        Assert.Equal(LevelQuestType.goThroughXRooms, PlayerQuestsController.CurrentQuest(0).QuestType);
+        Assert.Equal(1, PlayerQuestsController.CurrentQuestStatus(0));
 
         SpecialNearCrates();
         Assert.True(WaitFor(() => Play.Shown("Summary/Continue"), 30f));
@@ -125,6 +127,8 @@ public class RoomTests
         Assert.NotNull(World.instance.CurrentRoom);
         Assert.False(UI.instance.IsBetweenRooms);
         Assert.Equal("0 / 4", Play.Text("Game/Goal"));
+        Assert.Equal(2, ProgressStateController.PersistentData._themeProgresses[0]._levelProgress[2]._questStatus[0]);
+        Assert.True(ProgressStateController.PersistentData._themeProgresses[0]._levelProgress[3]._unlocked);
     }
 
     [Fact]
