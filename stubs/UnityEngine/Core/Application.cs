@@ -68,13 +68,8 @@ namespace UnityEngine
 
         public static int GetInt(string key, int defaultValue = 0) { string v = Get(key, "i:"); return v != null ? int.Parse(v) : defaultValue; }
         public static float GetFloat(string key, float defaultValue = 0f) { string v = Get(key, "f:"); return v != null ? float.Parse(v, System.Globalization.CultureInfo.InvariantCulture) : defaultValue; }
-        public static string GetString(string key, string defaultValue = "") { return Get(key, "s:") ?? defaultValue; }
         public static void SetInt(string key, int value) { Set(key, "i:", value.ToString()); }
         public static void SetFloat(string key, float value) { Set(key, "f:", value.ToString("R", System.Globalization.CultureInfo.InvariantCulture)); }
-        public static void SetString(string key, string value) { Set(key, "s:", value); }
-        public static bool HasKey(string key) { return Prefs.ContainsKey(key); }
-        public static void DeleteKey(string key) { Prefs.Remove(key); Save(); }
-        public static void DeleteAll() { Prefs.Clear(); Save(); }
         public static void Save() { File.WriteAllText(FilePath, System.Text.Json.JsonSerializer.Serialize(Prefs)); }
     }
 }

@@ -56,11 +56,6 @@ namespace UnityEngine
 
         // ---- frames ----
 
-        public static void Run(float seconds, float frameDeltaTime = 1f / 60f)
-        {
-            for (int i = (int)Math.Round(seconds / frameDeltaTime); i > 0; i--) Step(frameDeltaTime);
-        }
-
         public static void Step(float dt)
         {
             Time.frameCount++;

@@ -33,11 +33,6 @@ namespace UnityEngine
             get { return m_Events.ToArray(); }
             set { m_Events = value.OrderBy(e => e.time).ToList(); }
         }
-
-        public void AddEvent(AnimationEvent evt)
-        {
-            m_Events.Insert(m_Events.FindLastIndex(e => e.time <= evt.time) + 1, evt);
-        }
     }
 
     // The host's controller asset: the state played on enable, and the clip each state or trigger name plays.
@@ -241,11 +236,6 @@ namespace UnityEngine
         public void SetBool(string name, bool value)
         {
             _bools[name] = value;
-        }
-
-        public bool GetBool(string name)
-        {
-            return _bools.TryGetValue(name, out bool value) && value;
         }
 
         public void SetFloat(string name, float value)

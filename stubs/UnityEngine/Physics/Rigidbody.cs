@@ -46,7 +46,6 @@ namespace UnityEngine
 
         public float mass { get { return m_Mass; } set { m_Mass = value; } }
         public float drag { get { return m_Drag; } set { m_Drag = value; } }
-        public float angularDrag { get { return m_AngularDrag; } set { m_AngularDrag = value; } }
         public bool useGravity { get { return m_UseGravity; } set { m_UseGravity = value; } }
         public RigidbodyConstraints constraints { get { return m_Constraints; } set { m_Constraints = value; } }
         public float maxDepenetrationVelocity { get; set; } = 1e32f;

@@ -40,7 +40,6 @@ namespace UnityEngine
     public class AudioSource : Behaviour
     {
         [SerializeField] private AudioClip _Clip;
-        [SerializeField] private float _Volume = 1f;
         [SerializeField] private float _Pitch = 1f;
         [SerializeField] private bool _Mute;
         [SerializeField] private bool _Loop;
@@ -51,12 +50,6 @@ namespace UnityEngine
         {
             get { return _Clip; }
             set { _Clip = value; }
-        }
-
-        public float volume
-        {
-            get { return _Volume; }
-            set { _Volume = Mathf.Clamp01(value); }
         }
 
         public float pitch

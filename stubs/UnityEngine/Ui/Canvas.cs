@@ -14,8 +14,6 @@ namespace UnityEngine
     {
         [SerializeField] private RenderMode _RenderMode = RenderMode.ScreenSpaceOverlay;
         [SerializeField] private Camera _WorldCamera;
-        [SerializeField] private float _PlaneDistance = 100f;
-        [SerializeField] private int _SortingOrder;
 
         public RenderMode renderMode
         {
@@ -28,25 +26,12 @@ namespace UnityEngine
             get { return _WorldCamera; }
             set { _WorldCamera = value; }
         }
-
-        public float planeDistance
-        {
-            get { return _PlaneDistance; }
-            set { _PlaneDistance = value; }
-        }
-
-        public int sortingOrder
-        {
-            get { return _SortingOrder; }
-            set { _SortingOrder = value; }
-        }
     }
 
     public class CanvasGroup : Behaviour
     {
         [SerializeField] private float _Alpha = 1f;
         [SerializeField] private bool _Interactable = true;
-        [SerializeField] private bool _BlocksRaycasts = true;
 
         public float alpha
         {
@@ -58,12 +43,6 @@ namespace UnityEngine
         {
             get { return _Interactable; }
             set { _Interactable = value; }
-        }
-
-        public bool blocksRaycasts
-        {
-            get { return _BlocksRaycasts; }
-            set { _BlocksRaycasts = value; }
         }
     }
 }

@@ -92,11 +92,6 @@ namespace UnityEngine.EventSystems
             get { return (h, d) => h.OnPointerUp((PointerEventData)d); }
         }
 
-        public static EventFunction<IPointerClickHandler> pointerClickHandler
-        {
-            get { return (h, d) => h.OnPointerClick((PointerEventData)d); }
-        }
-
         // Calls functor on every active and enabled component of target that implements T;
         // true when at least one did.
         public static bool Execute<T>(GameObject target, BaseEventData eventData, EventFunction<T> functor) where T : IEventSystemHandler

@@ -164,24 +164,16 @@ namespace UnityEngine
     public class Light : Behaviour
     {
         [SerializeField] private Color _Color = Color.white;
-        [SerializeField] private float _Intensity = 1f;
 
         public Color color
         {
             get { return _Color; }
             set { _Color = value; }
         }
-
-        public float intensity
-        {
-            get { return _Intensity; }
-            set { _Intensity = value; }
-        }
     }
 
     public class Camera : Behaviour
     {
-        [SerializeField] private float _FieldOfView = 60f;
         [SerializeField] private float _OrthographicSize = 5f;
 
         // The first enabled camera tagged "MainCamera" (the host tags it).
@@ -196,12 +188,6 @@ namespace UnityEngine
                 }
                 return null;
             }
-        }
-
-        public float fieldOfView
-        {
-            get { return _FieldOfView; }
-            set { _FieldOfView = value; }
         }
 
         public float orthographicSize

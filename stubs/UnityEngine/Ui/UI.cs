@@ -31,11 +31,6 @@ namespace UnityEngine.Events
             _listeners.Add(call);
         }
 
-        public void RemoveAllListeners()
-        {
-            _listeners.Clear();
-        }
-
         public void Invoke()
         {
             foreach (UnityAction call in _listeners.ToArray())
