@@ -303,6 +303,7 @@ public class PlayerBall : MonoBehaviour {
 	}
 
 	public void Shoot (float power) {
+		_isInsideRoom = false;
 		_BallCollider.enabled = true;
 		transform.SetParent (null, true);
 		DontDestroyOnLoad (gameObject);
@@ -649,6 +650,7 @@ public class PlayerBall : MonoBehaviour {
 	}
 
 	public void NextRoomForcedMovement (Transform forcedMovTarget, bool forced, Vector3 halfPos) {
+		_isInsideRoom = false;
 		TurnOnFire ();
 		_forcedMovementTarget = null;
 		gameObject.SetActive (true);
@@ -747,7 +749,6 @@ public class PlayerBall : MonoBehaviour {
 
 	public void EndGame () {
 		_BallRigidbody.isKinematic = true;
-		_isInsideRoom = false;
 	}
 
 	public void BugPreventionShake () {
@@ -780,7 +781,6 @@ public class PlayerBall : MonoBehaviour {
 	}
 
 	public void HideUntilNextRoom () {
-		_isInsideRoom = false;
 		gameObject.SetActive (false);
 		ResetBall (false);
 	}
