@@ -230,7 +230,7 @@ public class PlayerQuestsController : MonoBehaviour
 
         ProgressStateController.PersistentData._themeProgresses[Instance._currentTheme]._levelProgress[Instance._currentLevel]._questStatus[questNr] += amount;
 
-        // Before a met goal moves the quests on to the next level; the status shown stops at the goal.
+        // Before a met goal moves the quests on to the next level; the status shown (popup and game screen) stops at the goal.
         if (CurrentQuest(questNr).QuestType != LevelQuestType.getXScore)
         {
             if (CheckGoalForInGamePopup(previousStatus, CurrentQuestStatus(questNr), CurrentQuestGoal(questNr)))
@@ -238,6 +238,7 @@ public class PlayerQuestsController : MonoBehaviour
                 Instance.AddQuestPopupToQueue(CurrentQuest(questNr), Mathf.Min(CurrentQuestStatus(questNr), CurrentQuestGoal(questNr)));
             }
         }
+        UI.SetQuestProgressInGame();
 
         if (CurrentQuestStatus(questNr) >= CurrentQuestGoal(questNr))
         {

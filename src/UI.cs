@@ -79,7 +79,11 @@ public class UI : MonoBehaviour
 
     public int CurrentRunDiamonds { get { return _currentRunDiamonds; } }
 
-    public int NextGameAdditionalShakes { get { return _playerData._nextGameAdditionalShakes; } }
+    public int NextGameAdditionalShakes
+    {
+        get { return _playerData._nextGameAdditionalShakes; }
+        set { _playerData._nextGameAdditionalShakes = value; }
+    }
 
     public int MaxShakeAmount { get { return BASE_SHAKE_AMOUNT + PlayerUpgradesController.Current_BaseShakeAmount().UpgradeAmountInt; } }
 
@@ -294,8 +298,8 @@ public class UI : MonoBehaviour
     }
 
     /// <summary>
-    /// The ball (PrefabController index) played from now on; the ball's look changes with the
-    /// start-screen arrows' animation or the next ResetBall.
+    /// The ball (PrefabController index) played from now on; the start-screen arrows show it
+    /// (PlayerMain's press) and the next ResetBall plays it.
     /// </summary>
     public void SetBall(int ballNr)
     {
@@ -453,9 +457,12 @@ public class UI : MonoBehaviour
         World.instance.ForceCameraToRoom();
     }
 
+    /// <summary>
+    /// The first quest's status, up to its goal, of the level the quests are at.
+    /// </summary>
     public static void SetQuestProgressInGame()
     {
-        instance._QuestText.text = PlayerQuestsController.CurrentQuestStatus(0) + " / " + PlayerQuestsController.CurrentQuestGoal(0);
+        instance._QuestText.text = Mathf.Min(PlayerQuestsController.CurrentQuestStatus(0), PlayerQuestsController.CurrentQuestGoal(0)) + " / " + PlayerQuestsController.CurrentQuestGoal(0);
     }
 
     public void StartQuestPopup(LevelQuestScriptable scriptable, int status)
@@ -538,6 +545,7 @@ public class UI : MonoBehaviour
         ExploReady = false;
         _isBetweenRooms = false;
         NewRoomScoreAndTimeReset();
+        SetQuestProgressInGame();
     }
 
     /// <summary>

@@ -441,6 +441,7 @@ public class UIResultsScreen : MonoBehaviour
         _finished = true;
         StartCoroutine(TutorialHandIn(5f));
         PlayerTutorial.LetsSpendThoseDiamondsTutorial();
+        UINavigation.TurnOn();
     }
 
     private IEnumerator TutorialHandIn(float delay)

@@ -308,10 +308,10 @@ public class World : MonoBehaviour
     #endregion
 
     /// <summary>
-    /// Ends the run once: the balls stop, shakes go to zero, the pooled hit texts are hidden and
-    /// taken back from the World, the run is reported (a level completed when the score quest was
-    /// met, a failed room otherwise), the score is posted, the data saved, and the results screen
-    /// starts with the navigation beside it, so the diamonds can be spent before playing again.
+    /// Ends the run once: the balls stop, shakes go to zero (the one-time shakes left above the
+    /// normal amount are kept for the next run), the pooled hit texts are hidden and taken back from
+    /// the World, the run is reported (a level completed when the score quest was met, a failed room
+    /// otherwise), the score is posted, the data saved, and the results screen starts.
     /// </summary>
     public void EndGame(bool viaScoreQuest)
     {
@@ -326,6 +326,7 @@ public class World : MonoBehaviour
         PlayerMain.instance.EndGame();
         int shakesLeft = PlayerMain.instance.ShakeCount;
         PlayerMain.instance.ZeroShake();
+        UI.instance.NextGameAdditionalShakes = Mathf.Max(0, shakesLeft - UI.instance.MaxShakeAmount);
 
         PoolingController.instance.HideCritters(PoolingTypes.InGame);
         PoolingController.instance.RescueCritters(PoolingTypes.InGame);
@@ -349,7 +350,6 @@ public class World : MonoBehaviour
 
         UI.instance.SaveData();
 
-        UINavigation.TurnOn();
         UI.instance.ResultsScreen.StartEndScreen(true, viaScoreQuest);
     }
 }
