@@ -69,8 +69,6 @@ public class PlayerMain : MonoBehaviour
 
 	[SerializeField] private Transform _StartScreenTransform;
 
-	private bool _changeBallDoneOnce;
-
 	public int ShakeCount => _shakeCount;
 
 	private void Awake()
@@ -202,11 +200,7 @@ public class PlayerMain : MonoBehaviour
 
 	public void PressLeftArrow(bool change = true)
 	{
-		if(_changeBallDoneOnce == false)
-		{
-			PlayerBall.instance.ChangeBall();
-			_changeBallDoneOnce = true;
-		}
+		PlayerBall.instance.ChangeBall();
 
 		_LeftArrowAnimator.SetTrigger("ArrowPressed");
 
@@ -224,11 +218,7 @@ public class PlayerMain : MonoBehaviour
 
 	public void PressRightArrow(bool change = true)
 	{
-		if (_changeBallDoneOnce == false)
-		{
-			PlayerBall.instance.ChangeBall();
-			_changeBallDoneOnce = true;
-		}
+		PlayerBall.instance.ChangeBall();
 
 		_RightArrowAnimator.SetTrigger("ArrowPressed");
 		
