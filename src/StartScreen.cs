@@ -1,8 +1,8 @@
 /*
  * The start screen's 3D part: the current theme's tower (ThemeScriptable.TowerPrefab), whose
- * TowerRoomButtons show which of its levels are locked. The theme arrows turn the towers: the
- * neighbour theme's tower is spawned in the side slot, the pivot turns that slot to the front, and
- * then UIStartScreen is told. The towers show once the ShowTowers tutorial is done. LoadRoom is the
+ * TowerRoomButtons show which of its levels are locked, before that theme's background. The theme
+ * arrows turn the towers: the neighbour theme's tower is spawned in the side slot, the pivot turns
+ * that slot to the front, and then UIStartScreen is told. The towers show once the ShowTowers tutorial is done. LoadRoom is the
  * step from the start screen into the World's room.
  */
 using System.Collections;
@@ -29,12 +29,6 @@ public class StartScreen : MonoBehaviour
 
     private GameObject[] _towers = new GameObject[3];
 
-    /// <summary>
-    /// The highest level when the towers were last shown (-1: not yet this session); a higher one
-    /// at the next start gets its tower lock faded away.
-    /// </summary>
-    private static int _shownHighestLevel = -1;
-
     private void Awake()
     {
         if (Instance == null)
@@ -50,16 +44,6 @@ public class StartScreen : MonoBehaviour
     private void Start()
     {
         RespawnTower(ProgressStateController.CurrentThemeNr, TowerSlot.current);
-
-        int highestLevel = ProgressStateController.PersistentData._highestLevel;
-
-        if (_shownHighestLevel != -1 && highestLevel > _shownHighestLevel &&
-            ProgressStateController.HighestLevel.ThemeInProgressState == ProgressStateController.CurrentThemeNr)
-        {
-            _towers[(int)TowerSlot.current].GetComponentsInChildren<TowerRoomButton>(true)[ProgressStateController.HighestLevel.LevelInThemeNr].Unlock();
-        }
-
-        _shownHighestLevel = highestLevel;
     }
 
     public void RespawnTower(int themeNr, TowerSlot slot)
@@ -73,6 +57,11 @@ public class StartScreen : MonoBehaviour
         tower.transform.localPosition = Vector3.zero;
         tower.transform.localRotation = Quaternion.identity;
         _towers[(int)slot] = tower;
+
+        if (slot == TowerSlot.current)
+        {
+            PlayerMain.instance.TurnOnBackgroundStuff(themeNr);
+        }
 
         TowerRoomButton[] roomButtons = tower.GetComponentsInChildren<TowerRoomButton>(true);
         for (int i = 0; i < roomButtons.Length; i++)
