@@ -2,7 +2,7 @@
  * The first-time hints. Each shows once: its flag in PlayerTutorialPersistentData is set and saved
  * the first time it is asked for, and the hint (one GameObject with a Text) shows for a while, at
  * the given Transform if there is one. The upgrade hints follow one another: spend the diamonds,
- * open the upgrade screen, the free score upgrade, back home, then the towers show. UI hands in
+ * open the upgrade screen, the free score upgrade, back home, then the towers show the third theme. UI hands in
  * the loaded data and reads it back to save through PersistentData.
  */
 using System.Collections;
@@ -106,8 +106,7 @@ public class PlayerTutorial : MonoBehaviour
     }
 
     /// <summary>
-    /// After the delay (the upgrade screen's outro) the towers show and the start screen's level
-    /// buttons are checked again, so a held-back unlock animation plays.
+    /// After the delay (the upgrade screen's outro) the towers show, turned to the third theme.
     /// </summary>
     public static void ShowTowersTutorial(float delay)
     {
@@ -124,8 +123,7 @@ public class PlayerTutorial : MonoBehaviour
     {
         yield return new WaitForSeconds(delay);
 
-        StartScreen.Instance.RespawnTower(ProgressStateController.CurrentThemeNr, StartScreen.TowerSlot.current);
-        UIStartScreen.FinishSwitching();
+        ProgressStateController.ThirdThemeTutorial();
 
         ShowHint("New worlds to break!", null);
     }
