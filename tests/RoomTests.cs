@@ -118,8 +118,11 @@ public class RoomTests
         Assert.Equal(1, PlayerQuestsController.CurrentQuestStatus(0));
 
         SpecialNearCrates();
+        Assert.True(WaitFor(() => UI.instance.IsBetweenRooms, 30f));
+        Vector3 exitOut = Host.Find("Out").transform.position;
+        Host.Wait(0.6f);
+        Assert.True(Vector3.Distance(exitOut, PlayerBall.instance.transform.position) < 0.5f);
         Assert.True(WaitFor(() => Play.Shown("Summary/Continue"), 30f));
-        Assert.True(UI.instance.IsBetweenRooms);
 
         Play.Tap("Summary/Continue", wait: 3f);
 
@@ -134,21 +137,28 @@ public class RoomTests
     [Fact]
     public void Job11_AStoppedBallEndsTheRunTheChestPaysAndTapPlaysAgain()
     {
-        string folder = EnterRoom();
+        string folder = EnterRoom(3);
         World run = World.instance;
+        // A shake picked up above the normal amount and left at the end is kept for the next run.
+        PlayerMain.instance.AddShake(1);
 
         Assert.True(WaitFor(() => Play.Shown("Results/Tap"), 40f));
+        Assert.Equal(1, (int)Play.Saved(folder)["_nextGameAdditionalShakes"]);
         Assert.True(WaitFor(() => UI.instance.CoinCount > 0, 10f));
+        Assert.Equal(UI.instance.MaxShakeAmount + 1, PlayerMain.instance.ShakeCount);
         Host.Wait(2f);
         Assert.Equal(run.TrueScore.ToString(), Play.Text("Results/Score"));
         Assert.Equal(UI.instance.CoinCount.ToString(), Play.Text("Results/Diamonds"));
         Assert.Equal(UI.instance.CoinCount, (int)Play.Saved(folder)["_coinCount"]);
+        // The fresh World behind the results counts no room; the ball's arrival after the tap does.
+        Assert.Equal("1 / 2", Play.Text("Game/Quest"));
 
         Play.Tap("Results/Tap", wait: 3f);
 
         Assert.NotSame(run, World.instance);
         Assert.False(Play.Shown("Results/Tap"));
         Assert.True(PlayerBall.instance.BallVelocity.magnitude > 0f);
+        Assert.Equal("2 / 2", Play.Text("Game/Quest"));
     }
 
     [Fact]
@@ -160,6 +170,7 @@ public class RoomTests
         Play.Tap("Shake");
         Assert.True(Play.Shown("QuestPopup"));
         Assert.Equal("1 ", Play.Text("QuestPopup/QuestStatus"));
+        Assert.Equal("1 / 2", Play.Text("Game/Quest"));
         Play.Tap("QuestPopup/Dismiss", wait: 2f);
 
         Play.Tap("Shake");

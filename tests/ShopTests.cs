@@ -53,6 +53,7 @@ public class ShopTests
         Play.Tap("Start/BallRight", wait: 0.6f);
         Play.Tap("Start/BallRight", wait: 0.6f);
         Assert.Equal(1, UI.instance.CurrentBall);
+        Assert.Equal(twin.BallMesh.name + "(Clone)", ((PlayerBallMesh)Host.Get(PlayerBall.instance, "_ballMesh")).name);
         Assert.Equal(BallSpecialType.standard, PlayerBall.instance.MainBallSpecialType);
 
         Play.Start(folder);

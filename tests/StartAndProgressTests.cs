@@ -86,6 +86,8 @@ public class StartAndProgressTests
 
         Play.Tap("ThemeArrows/ThemeRight", wait: 0.7f);
         Assert.Equal(1, ProgressStateController.CurrentThemeNr);
+        Assert.True(Play.Shown("Backgrounds/Theme2"));
+        Assert.False(Play.Shown("Backgrounds/Theme1"));
         Assert.Equal("9", Play.Text(Levels + "1/Button/Nr"));
         Assert.True(Play.Shown(Levels + "1/Button/Lock"));
 
@@ -132,18 +134,32 @@ public class StartAndProgressTests
     }
 
     [Fact]
-    public void Hint_ShowsOnceAndIsRemembered()
+    public void UpgradeHints_FollowTheFirstResultsOnceEachAndAreRemembered()
     {
         string folder = Play.Start();
-        File.WriteAllText(Path.Combine(folder, "playerData.json"), "{\"_tutorialOn\":{\"_letsSpendThoseDiamonds\":true}}");
+        Play.Tap(Levels + "1/Button", "Evt_Clicked");
+        Play.Tap("Quest/Confirm");
 
-        Play.Start(folder);
+        for (int i = 0; i < 600 && Play.Text("UI/Hint") != "Let's spend those diamonds!"; i++)
+        {
+            Host.Wait(0.1f);
+        }
+        Assert.Equal("Let's spend those diamonds!", Play.Text("UI/Hint"));
+        Host.Wait(0.3f);
         Assert.Equal("Open the upgrades!", Play.Text("UI/Hint"));
-        Assert.True((bool)Play.Saved(folder)["_tutorialOn"]["_upgradeScreen"]);
+
+        int diamonds = UI.instance.CoinCount;
+        Play.Tap("Navigation/Upgrades", wait: 2f);
+        Assert.Equal(1, PlayerUpgradesController.CurrentUpgradeLevel(-1, 0));
+        Assert.Equal(diamonds, UI.instance.CoinCount);
+        Play.Tap("Navigation/Home", wait: 1f);
+        Assert.Equal("New worlds to break!", Play.Text("UI/Hint"));
+        Assert.Equal(2, ProgressStateController.CurrentThemeNr);
 
         Play.Start(folder);
         Host.Wait(0.5f);
         Assert.False(Play.Shown("UI/Hint"));
+        Assert.True((bool)Play.Saved(folder)["_tutorialOn"]["_showTowers"]);
     }
 
     [Fact]
