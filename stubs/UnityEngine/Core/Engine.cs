@@ -367,6 +367,12 @@ namespace UnityEngine
                 return true;
             }
             if (type.IsPrimitive || type.IsEnum || type == typeof(string)) return true;
+            if (v is Events.UnityAction a)
+            {
+                // A persistent call whose target lies in the clone calls the clone's component.
+                if (a.Target != null && map.TryGetValue(a.Target, out object to)) result = Delegate.CreateDelegate(type, to, a.Method);
+                return true;
+            }
             if (depth > 10 || typeof(Delegate).IsAssignableFrom(type)) return false;
             if (type.IsArray && type.GetArrayRank() == 1)
             {

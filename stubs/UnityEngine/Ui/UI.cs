@@ -22,9 +22,10 @@ namespace UnityEngine.Events
 {
     public delegate void UnityAction();
 
+    // The listeners stand for the scene's persistent calls: Instantiate copies them (Engine.cs).
     public class UnityEvent
     {
-        private readonly List<UnityAction> _listeners = new List<UnityAction>();
+        [SerializeField] private List<UnityAction> _listeners = new List<UnityAction>();
 
         public void AddListener(UnityAction call)
         {
@@ -124,11 +125,12 @@ namespace UnityEngine.UI
 
     public class Button : Selectable, IPointerClickHandler
     {
+        [System.Serializable]
         public class ButtonClickedEvent : UnityEvent
         {
         }
 
-        private ButtonClickedEvent _onClick = new ButtonClickedEvent();
+        [SerializeField] private ButtonClickedEvent _onClick = new ButtonClickedEvent();
 
         public ButtonClickedEvent onClick
         {
