@@ -105,8 +105,15 @@ namespace UnityEngine.UI
             set { _Interactable = value; }
         }
 
+        // As in Unity, an enabled CanvasGroup above that is not interactable blocks the button.
         public bool IsInteractable()
         {
+            for (Transform t = transform; t != null; t = t.parent)
+            {
+                CanvasGroup group = t.GetComponent<CanvasGroup>();
+                if (group != null && group.enabled && !group.interactable)
+                    return false;
+            }
             return _Interactable && isActiveAndEnabled;
         }
 
