@@ -37,7 +37,13 @@ public static class Program
                     Host.Wait(0.1f);
                     break;
                 case "wait":
-                    Host.Wait(words.Length > 1 ? float.Parse(words[1], CultureInfo.InvariantCulture) : 1f);
+                    float seconds = 1f;
+                    if (words.Length > 1 && !float.TryParse(words[1], NumberStyles.Float, CultureInfo.InvariantCulture, out seconds))
+                    {
+                        Console.WriteLine("usage: wait <seconds>");
+                        break;
+                    }
+                    Host.Wait(seconds);
                     break;
                 case "screen":
                     Console.Write(Host.Screen());

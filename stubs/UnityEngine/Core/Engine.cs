@@ -237,6 +237,7 @@ namespace UnityEngine
             }
             try { return mi.Invoke(target, ps.Length == 0 ? null : new[] { arg }); }
             catch (TargetInvocationException e) { Debug.LogError(e.InnerException.ToString()); return null; }
+            catch (ArgumentException) { Debug.LogError("Failed to call function " + mi.Name + " of class " + target.GetType().Name + ": it takes a " + ps[0].ParameterType.Name + ", not a " + arg.GetType().Name + "."); return null; }
         }
 
         // ---- coroutines ----
