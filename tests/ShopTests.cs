@@ -24,6 +24,18 @@ public class ShopTests
         Assert.Equal(0, UI.instance.CoinCount);
         Assert.Equal(first.UpgradeAmountFloat, PlayerUpgradesController.Current_ScoreModifier().UpgradeAmountFloat);
         Assert.Equal(PlayerUpgradesController.GlobalUpgrades[0].UpgradeDescription(1), Play.Text("UpgradeScreen/List/Field/Description"));
+
+        // The hidden ball-buy button takes no tap; the second field, a copy of the first, buys Shakes.
+        Play.Tap("UpgradeScreen/Unlock/BuyBall");
+        Assert.Empty(Debug.errors);
+        int shakes = PlayerMain.instance.ShakeCount;
+        UI.instance.AddCoin(PlayerUpgradesController.GlobalUpgrades[1].UpgradeLevels[0].DiamondCost);
+        Play.Tap(Buy + "#2", wait: 1.5f);
+        Assert.Equal(1, PlayerUpgradesController.CurrentUpgradeLevel(-1, 1));
+        Play.Tap("Navigation/Home", wait: 0.5f);
+        Play.Tap("LevelButton1/Button", "Evt_Clicked");
+        Play.Tap("Confirm", wait: 5f);
+        Assert.Equal(shakes + 1, PlayerMain.instance.ShakeCount);
     }
 
     [Fact]
