@@ -26,7 +26,6 @@ namespace GoogleMobileAds.Api
 
     public class AdFailedToLoadEventArgs : EventArgs
     {
-        public string Message { get; set; }
     }
 
     public class CustomNativeEventArgs : EventArgs
@@ -35,8 +34,6 @@ namespace GoogleMobileAds.Api
 
     public class Reward : EventArgs
     {
-        public string Type { get; set; }
-        public double Amount { get; set; }
     }
 
     // Loads an ad of one unit: on the next frame, loaded, or failed when there is no network.
@@ -46,7 +43,7 @@ namespace GoogleMobileAds.Api
         {
             if (Application.internetReachability == NetworkReachability.NotReachable)
             {
-                AdEvents.Post(() => failed(new AdFailedToLoadEventArgs { Message = "Network Error" }));
+                AdEvents.Post(() => failed(new AdFailedToLoadEventArgs()));
             }
             else
             {
@@ -117,11 +114,9 @@ namespace GoogleMobileAds.Api
         public event EventHandler<EventArgs> OnAdClosed;
 
         private bool _loaded;
-        private string _adUnitId;
 
         public void LoadAd(AdRequest request, string adUnitId)
         {
-            _adUnitId = adUnitId;
             AdLoader.Load(() => { _loaded = true; OnAdLoaded?.Invoke(this, EventArgs.Empty); }, e => OnAdFailedToLoad?.Invoke(this, e));
         }
 
@@ -130,7 +125,7 @@ namespace GoogleMobileAds.Api
             return _loaded;
         }
 
-        // Plays the loaded video to its end: started, rewarded (the unit's reward: one of the unit), closed.
+        // Plays the loaded video to its end: started, rewarded, closed.
         public void Show()
         {
             if (!_loaded)
@@ -138,7 +133,7 @@ namespace GoogleMobileAds.Api
                 return;
             }
             _loaded = false;
-            Reward reward = new Reward { Type = _adUnitId, Amount = 1 };
+            Reward reward = new Reward();
             AdEvents.Post(() =>
             {
                 OnAdStarted?.Invoke(this, EventArgs.Empty);

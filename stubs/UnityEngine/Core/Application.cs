@@ -67,9 +67,7 @@ namespace UnityEngine
         static void Set(string key, string type, string value) { Prefs[key] = type + value; Save(); }
 
         public static int GetInt(string key, int defaultValue = 0) { string v = Get(key, "i:"); return v != null ? int.Parse(v) : defaultValue; }
-        public static float GetFloat(string key, float defaultValue = 0f) { string v = Get(key, "f:"); return v != null ? float.Parse(v, System.Globalization.CultureInfo.InvariantCulture) : defaultValue; }
         public static void SetInt(string key, int value) { Set(key, "i:", value.ToString()); }
-        public static void SetFloat(string key, float value) { Set(key, "f:", value.ToString("R", System.Globalization.CultureInfo.InvariantCulture)); }
         public static void Save() { File.WriteAllText(FilePath, System.Text.Json.JsonSerializer.Serialize(Prefs)); }
     }
 }

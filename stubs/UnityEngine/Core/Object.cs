@@ -131,23 +131,6 @@ namespace UnityEngine
             if (received == 0 && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError("SendMessage " + methodName + " has no receiver! (" + name + ")");
         }
-
-        // Finds an active object by name, or by path from a root ("a/b/c").
-        public static GameObject Find(string name)
-        {
-            string[] parts = name.Split(new[] { '/' }, 2);
-            foreach (GameObject go in EngineLoop._all)
-                if (!go._destroyed && go.activeInHierarchy && go.transform.parent == null && go.name == parts[0])
-                {
-                    if (parts.Length == 1) return go;
-                    Transform t = go.transform.Find(parts[1]);
-                    if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
-                }
-            if (parts.Length == 1)
-                foreach (GameObject go in EngineLoop._all)
-                    if (!go._destroyed && go.activeInHierarchy && go.name == name) return go;
-            return null;
-        }
     }
 
     public class Component : Object
@@ -158,12 +141,6 @@ namespace UnityEngine
         public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
         public bool CompareTag(string t) { return gameObject.tag == t; }
         public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
-        public T[] GetComponents<T>() { return gameObject.GetComponents<T>(); }
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return gameObject.GetComponentsInChildren<T>(includeInactive); }
-        public void SendMessage(string methodName) { gameObject.SendMessage(methodName); }
-        public void SendMessage(string methodName, object value) { gameObject.SendMessage(methodName, value); }
-        public void SendMessage(string methodName, SendMessageOptions options) { gameObject.SendMessage(methodName, options); }
-        public void SendMessage(string methodName, object value, SendMessageOptions options) { gameObject.SendMessage(methodName, value, options); }
     }
 
     public class Behaviour : Component

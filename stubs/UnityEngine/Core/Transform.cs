@@ -2,14 +2,13 @@
 // values derived from it) and RectTransform (anchors at the parent's centre: the anchored position is
 // the local x/y, the rect is sizeDelta around the pivot).
 using System;
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
     public enum Space { World, Self }
 
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal Transform _parent;
         internal readonly List<Transform> _children = new List<Transform>();
@@ -20,7 +19,6 @@ namespace UnityEngine
         public Transform parent { get { return _parent; } set { SetParent(value, true); } }
         public int childCount { get { return _children.Count; } }
         public Transform GetChild(int index) { return _children[index]; }
-        public IEnumerator GetEnumerator() { return _children.ToArray().GetEnumerator(); }
 
         public Vector3 position
         {
@@ -120,11 +118,6 @@ namespace UnityEngine
         {
             get { return anchoredPosition - Vector2.Scale(sizeDelta, pivot); }
             set { Vector2 d = value - offsetMin; sizeDelta -= d; anchoredPosition += Vector2.Scale(d, Vector2.one - pivot); }
-        }
-        public Vector2 offsetMax
-        {
-            get { return anchoredPosition + Vector2.Scale(sizeDelta, Vector2.one - pivot); }
-            set { Vector2 d = value - offsetMax; sizeDelta += d; anchoredPosition += Vector2.Scale(d, pivot); }
         }
     }
 }

@@ -17,7 +17,6 @@ namespace UnityEngine
         public float floatParameter { get; set; }
         public int intParameter { get; set; }
         public string stringParameter { get; set; }
-        public Object objectReferenceParameter { get; set; }
     }
 
     public class AnimationClip : Object
@@ -100,7 +99,6 @@ namespace UnityEngine
             else if (parameter == typeof(int)) { arg = e.intParameter; }
             else if (parameter == typeof(string)) { arg = e.stringParameter; }
             else if (parameter == typeof(AnimationEvent)) { arg = e; }
-            else if (parameter != null && typeof(Object).IsAssignableFrom(parameter)) { arg = e.objectReferenceParameter; }
             target.SendMessage(e.functionName, arg, SendMessageOptions.RequireReceiver);
         }
 
@@ -135,15 +133,11 @@ namespace UnityEngine
             public AnimationClip Clip;
         }
 
+        // The default clip, which Play() plays.
         [SerializeField] private AnimationClip m_Animation;
         [SerializeField] private List<NamedClip> m_Animations = new List<NamedClip>();
 
         private readonly ClipPlayback _playback = new ClipPlayback();
-
-        // The default clip.
-        public AnimationClip clip { get { return m_Animation; } set { m_Animation = value; } }
-
-        public bool isPlaying { get { return _playback.Playing; } }
 
         public void AddClip(AnimationClip clip, string newName)
         {
@@ -204,8 +198,6 @@ namespace UnityEngine
         private readonly Dictionary<string, float> _floats = new Dictionary<string, float>();
         private readonly ClipPlayback _playback = new ClipPlayback();
 
-        public float speed { get; set; } = 1f;
-
         public RuntimeAnimatorController runtimeAnimatorController
         {
             get { return m_Controller; }
@@ -241,12 +233,6 @@ namespace UnityEngine
         public void SetFloat(string name, float value)
         {
             _floats[name] = value;
-        }
-
-        public float GetFloat(string name)
-        {
-            _floats.TryGetValue(name, out float value);
-            return value;
         }
 
         // A state the controller does not name is ignored.
@@ -288,7 +274,7 @@ namespace UnityEngine
                     Play(trigger);
                 }
             }
-            float scale = speed * (_floats.TryGetValue("Speed", out float s) ? s : 1f);
+            float scale = _floats.TryGetValue("Speed", out float s) ? s : 1f;
             _playback.Advance(gameObject, Time.deltaTime * scale);
         }
     }

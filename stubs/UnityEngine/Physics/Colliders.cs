@@ -1,5 +1,6 @@
-// Stand-in for UnityEngine.Collider, BoxCollider, SphereCollider, CapsuleCollider, Collision,
-// ContactPoint and RaycastHit: collider shapes in local space; Physics turns them into world shapes.
+// Stand-in for UnityEngine.Collider, BoxCollider, SphereCollider, CapsuleCollider (the type only),
+// Collision, ContactPoint and RaycastHit: collider shapes in local space; Physics turns them into
+// world shapes.
 using System;
 
 namespace UnityEngine
@@ -67,31 +68,9 @@ namespace UnityEngine
         }
     }
 
+    // The game only names the type (a field nothing sets); it has no shape here.
     public class CapsuleCollider : Collider
     {
-        [SerializeField] private Vector3 m_Center = Vector3.zero;
-        [SerializeField] private float m_Radius = 0.5f;
-        [SerializeField] private float m_Height = 2f;
-        [SerializeField] private int m_Direction = 1;
-
-        public Vector3 center { get { return m_Center; } set { m_Center = value; } }
-        public float radius { get { return m_Radius; } set { m_Radius = value; } }
-        public float height { get { return m_Height; } set { m_Height = value; } }
-        // 0 = X, 1 = Y, 2 = Z axis.
-        public int direction { get { return m_Direction; } set { m_Direction = value; } }
-
-        internal override Physics.Shape WorldShape()
-        {
-            Vector3 scale = Physics.Abs(transform.lossyScale);
-            Vector3 c = transform.TransformPoint(m_Center);
-            Vector3 axis = m_Direction == 0 ? Vector3.right : (m_Direction == 2 ? Vector3.forward : Vector3.up);
-            float along = Physics.Get(scale, m_Direction);
-            float across = m_Direction == 0 ? Math.Max(scale.y, scale.z) : (m_Direction == 2 ? Math.Max(scale.x, scale.y) : Math.Max(scale.x, scale.z));
-            float r = m_Radius * across;
-            float half = Math.Max(0f, m_Height * 0.5f * along - r);
-            Vector3 worldAxis = transform.rotation * axis * half;
-            return Physics.Shape.Segment(c - worldAxis, c + worldAxis, r);
-        }
     }
 
     public struct ContactPoint

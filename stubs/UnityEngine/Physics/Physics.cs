@@ -3,8 +3,8 @@
 // them in substeps short enough that a fast ball cannot pass through a thin wall, pushes overlapping
 // solid colliders apart with a full bounce (below Unity's bounce threshold of 2 the approach is only
 // stopped), and then sends OnTriggerEnter/OnTriggerExit and OnCollisionEnter as Unity does.
-// Shapes: spheres and capsules are exact; boxes are rotated boxes against spheres/capsules, and
-// box-against-box uses their world-aligned bounds. Queries: OverlapSphere, OverlapBox, SphereCast.
+// Shapes: spheres are exact; boxes are rotated boxes against spheres, and box-against-box uses
+// their world-aligned bounds. Queries: OverlapSphere, OverlapBox, SphereCast.
 using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;

@@ -36,10 +36,7 @@ namespace UnityEngine.EventSystems
     {
         public BaseEventData(EventSystem eventSystem)
         {
-            currentEventSystem = eventSystem;
         }
-
-        public EventSystem currentEventSystem { get; private set; }
     }
 
     public class PointerEventData : BaseEventData

@@ -10,10 +10,6 @@ namespace UnityEngine
 {
     public class Shader : Object
     {
-        public static Shader Find(string name)
-        {
-            return new Shader { name = name };
-        }
     }
 
     public class Material : Object
@@ -75,17 +71,9 @@ namespace UnityEngine
         }
     }
 
-    // A Component with its own enabled, as in Unity.
     public class Renderer : Component
     {
-        [SerializeField] private bool _Enabled = true;
         [SerializeField] private Material[] _Materials = new Material[0];
-
-        public bool enabled
-        {
-            get { return _Enabled; }
-            set { _Enabled = value; }
-        }
 
         public Material sharedMaterial
         {
@@ -145,14 +133,7 @@ namespace UnityEngine
 
     public class SpriteRenderer : Renderer
     {
-        [SerializeField] private Sprite _Sprite;
         [SerializeField] private Color _Color = Color.white;
-
-        public Sprite sprite
-        {
-            get { return _Sprite; }
-            set { _Sprite = value; }
-        }
 
         public Color color
         {
@@ -163,19 +144,10 @@ namespace UnityEngine
 
     public class Light : Behaviour
     {
-        [SerializeField] private Color _Color = Color.white;
-
-        public Color color
-        {
-            get { return _Color; }
-            set { _Color = value; }
-        }
     }
 
     public class Camera : Behaviour
     {
-        [SerializeField] private float _OrthographicSize = 5f;
-
         // The first enabled camera tagged "MainCamera" (the host tags it).
         public static Camera main
         {
@@ -189,25 +161,12 @@ namespace UnityEngine
                 return null;
             }
         }
-
-        public float orthographicSize
-        {
-            get { return _OrthographicSize; }
-            set { _OrthographicSize = value; }
-        }
     }
 
     public class Projector : Behaviour
     {
-        [SerializeField] private Material _Material;
         [SerializeField] private float _OrthographicSize = 10f;
         [SerializeField] private float _NearClipPlane = 0.1f;
-
-        public Material material
-        {
-            get { return _Material; }
-            set { _Material = value; }
-        }
 
         public float orthographicSize
         {
