@@ -1,7 +1,9 @@
 // Stand-in for Unity's player loop, run by the host: EngineLoop.Step(dt) plays one frame (Awake,
 // OnEnable, Start, fixed steps with FixedUpdate and Physics.Simulate, Update, Invoke timers,
 // coroutines, LateUpdate, end of frame, deferred Destroy), Instantiate's cloning, Time and the
-// coroutine yield instructions. Messages are found by reflection on every Behaviour, private too.
+// coroutine yield instructions; also SceneManager and Scene (the host registers what each scene
+// holds), AsyncOperation and Resources.UnloadUnusedAssets. Messages are found by reflection on
+// every Behaviour, private too.
 using System;
 using System.Collections;
 using System.Collections.Generic;
