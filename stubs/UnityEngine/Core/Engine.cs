@@ -1,7 +1,9 @@
 // Stand-in for Unity's player loop, run by the host: EngineLoop.Step(dt) plays one frame (Awake,
 // OnEnable, Start, fixed steps with FixedUpdate and Physics.Simulate, Update, Invoke timers,
 // coroutines, LateUpdate, end of frame, deferred Destroy), Instantiate's cloning, Time and the
-// coroutine yield instructions. Messages are found by reflection on every Behaviour, private too.
+// coroutine yield instructions; also SceneManager and Scene (the host registers what each scene
+// holds), AsyncOperation and Resources.UnloadUnusedAssets. Messages are found by reflection on
+// every Behaviour, private too.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -237,6 +239,7 @@ namespace UnityEngine
             }
             try { return mi.Invoke(target, ps.Length == 0 ? null : new[] { arg }); }
             catch (TargetInvocationException e) { Debug.LogError(e.InnerException.ToString()); return null; }
+            catch (ArgumentException) { Debug.LogError("Failed to call function " + mi.Name + " of class " + target.GetType().Name + ": it takes a " + ps[0].ParameterType.Name + ", not a " + arg.GetType().Name + "."); return null; }
         }
 
         // ---- coroutines ----
@@ -367,6 +370,12 @@ namespace UnityEngine
                 return true;
             }
             if (type.IsPrimitive || type.IsEnum || type == typeof(string)) return true;
+            if (v is Events.UnityAction a)
+            {
+                // A persistent call whose target lies in the clone calls the clone's component.
+                if (a.Target != null && map.TryGetValue(a.Target, out object to)) result = Delegate.CreateDelegate(type, to, a.Method);
+                return true;
+            }
             if (depth > 10 || typeof(Delegate).IsAssignableFrom(type)) return false;
             if (type.IsArray && type.GetArrayRank() == 1)
             {

@@ -22,9 +22,10 @@ namespace UnityEngine.Events
 {
     public delegate void UnityAction();
 
+    // The listeners stand for the scene's persistent calls: Instantiate copies them (Engine.cs).
     public class UnityEvent
     {
-        private readonly List<UnityAction> _listeners = new List<UnityAction>();
+        [SerializeField] private List<UnityAction> _listeners = new List<UnityAction>();
 
         public void AddListener(UnityAction call)
         {
@@ -104,8 +105,15 @@ namespace UnityEngine.UI
             set { _Interactable = value; }
         }
 
+        // As in Unity, an enabled CanvasGroup above that is not interactable blocks the button.
         public bool IsInteractable()
         {
+            for (Transform t = transform; t != null; t = t.parent)
+            {
+                CanvasGroup group = t.GetComponent<CanvasGroup>();
+                if (group != null && group.enabled && !group.interactable)
+                    return false;
+            }
             return _Interactable && isActiveAndEnabled;
         }
 
@@ -124,11 +132,12 @@ namespace UnityEngine.UI
 
     public class Button : Selectable, IPointerClickHandler
     {
+        [System.Serializable]
         public class ButtonClickedEvent : UnityEvent
         {
         }
 
-        private ButtonClickedEvent _onClick = new ButtonClickedEvent();
+        [SerializeField] private ButtonClickedEvent _onClick = new ButtonClickedEvent();
 
         public ButtonClickedEvent onClick
         {
