@@ -230,7 +230,8 @@ public class PlayerQuestsController : MonoBehaviour
 
         ProgressStateController.PersistentData._themeProgresses[Instance._currentTheme]._levelProgress[Instance._currentLevel]._questStatus[questNr] += amount;
 
-        // Before a met goal moves the quests on to the next level; the status shown (popup and game screen) stops at the goal.
+        // Before a met goal moves the quests on to the next level; the status shown (popup and game
+        // screen) stops at the goal.
         if (CurrentQuest(questNr).QuestType != LevelQuestType.getXScore)
         {
             if (CheckGoalForInGamePopup(previousStatus, CurrentQuestStatus(questNr), CurrentQuestGoal(questNr)))

@@ -2,8 +2,8 @@
  * The first-time hints. Each shows once: its flag in PlayerTutorialPersistentData is set and saved
  * the first time it is asked for, and the hint (one GameObject with a Text) shows for a while, at
  * the given Transform if there is one. The upgrade hints follow one another: spend the diamonds,
- * open the upgrade screen, the free score upgrade, back home, then the towers show the third theme. UI hands in
- * the loaded data and reads it back to save through PersistentData.
+ * open the upgrade screen, the free score upgrade, back home, then the towers show the third
+ * theme. UI hands in the loaded data and reads it back to save through PersistentData.
  */
 using System.Collections;
 using UnityEngine;

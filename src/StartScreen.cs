@@ -2,8 +2,8 @@
  * The start screen's 3D part: the current theme's tower (ThemeScriptable.TowerPrefab), whose
  * TowerRoomButtons show which of its levels are locked, before that theme's background. The theme
  * arrows turn the towers: the neighbour theme's tower is spawned in the side slot, the pivot turns
- * that slot to the front, and then UIStartScreen is told. The towers show once the ShowTowers tutorial is done. LoadRoom is the
- * step from the start screen into the World's room.
+ * that slot to the front, and then UIStartScreen is told. The towers show once the ShowTowers
+ * tutorial is done. LoadRoom is the step from the start screen into the World's room.
  */
 using System.Collections;
 using UnityEngine;
