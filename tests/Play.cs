@@ -27,6 +27,16 @@ static class Play
         Host.Wait(wait);
     }
 
+    // Waits (up to the time given) until the condition holds.
+    public static bool WaitFor(Func<bool> condition, float seconds)
+    {
+        for (float t = 0; t < seconds && !condition(); t += Host.FRAME)
+        {
+            EngineLoop.Step(Host.FRAME);
+        }
+        return condition();
+    }
+
     public static string Text(string path)
     {
         GameObject go = Host.Find(path);

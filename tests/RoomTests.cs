@@ -2,13 +2,15 @@
 // exit to the next room, the end of the run with its results, and the level quests.
 using System;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 using Random = UnityEngine.Random;
 
 public class RoomTests
 {
-    // A fresh game (seeded, so the room plays the same each time) in the room of the given level.
-    static string EnterRoom(int levelNr = 1)
+    // A fresh game (seeded, so the room plays the same each time) in the room of the given level,
+    // which may be given another theme's look.
+    static string EnterRoom(int levelNr = 1, Themes? look = null)
     {
         string folder = Play.Start();
         if (levelNr > 1)
@@ -22,6 +24,10 @@ public class RoomTests
             UI.instance.SaveData();
             Play.Start(folder);
         }
+        if (look != null)
+        {
+            Host.Set(ProgressStateController.CurrentTheme.Levels[levelNr - 1], "_ThemeForLevel", look.Value);
+        }
         Random.InitState(7);
         Play.Tap("LevelButton" + levelNr + "/Button", "Evt_Clicked");
         Play.Tap("Confirm");
@@ -29,31 +35,23 @@ public class RoomTests
         return folder;
     }
 
-    // Waits (up to the time given) until the condition holds.
-    static bool WaitFor(Func<bool> condition, float seconds)
-    {
-        for (float t = 0; t < seconds && !condition(); t += Host.FRAME)
-        {
-            EngineLoop.Step(Host.FRAME);
-        }
-        return condition();
-    }
-
-    // The special, pressed when charged and the ball is beside a crate's pieces.
+    // The special, pressed when charged and the ball is beside a crate's pieces (seeded, so the
+    // crates it breaks drop the same loot each time: one shake).
     static void SpecialNearCrates()
     {
-        Assert.True(WaitFor(() => UI.instance.ExploReady && Array.FindAll(UnityEngine.Object.FindObjectsOfType<DestructibleMain>(),
+        Assert.True(Play.WaitFor(() => UI.instance.ExploReady && Array.FindAll(UnityEngine.Object.FindObjectsOfType<DestructibleMain>(),
             d => d.Points >= 20 && Vector3.Distance(d.transform.position, PlayerBall.instance.transform.position) < 2f).Length >= 2, 20f));
+        Random.InitState(63);
         Play.Tap("Special");
     }
 
     [Fact]
-    public void Job06_ConfirmBuildsTheLevelsRoomAndShootsTheBallIn()
+    public void Job06_ConfirmBuildsTheChosenLevelsRoomAndShootsTheBallIn()
     {
-        EnterRoom();
+        // Level 3 looks like Egypt: level 1's room would look like the first theme's.
+        EnterRoom(3, Themes.egypt);
 
-        Assert.NotNull(World.instance.CurrentRoom);
-        Assert.Same(ProgressStateController.ThemesInProgressOrder[0].Levels[0], PlayerQuestsController.CurrentLevelScriptable);
+        Assert.Equal((int)Themes.egypt, World.instance.CurrentRoom.RngThemeChosen);
         Assert.True(PlayerBall.instance.IsInsideRoom);
         Vector3 ball = PlayerBall.instance.transform.position;
         Assert.InRange(ball.x, 0f, 12f);
@@ -63,35 +61,38 @@ public class RoomTests
     }
 
     [Fact]
-    public void Job07_HitsScoreWithHitTextsAndTheFlipperKnocksTheBall()
+    public void Job07_HitsScoreWithHitTextsAndCombosTheFlipperKnocksTheBallAndABrokenCrateDropsAShake()
     {
         EnterRoom();
 
         Assert.True(World.instance.TrueScore > 0);
         Assert.Equal(World.instance.TrueScore.ToString(), Play.Text("Game/Score"));
-        Assert.True(WaitFor(() => Play.Shown("HitScore"), 5f));
+        Assert.True(Play.WaitFor(() => Play.Shown("HitScore"), 5f));
 
-        Assert.True(WaitFor(() => PlayerBall.instance.BallVelocity.magnitude < 1f && PlayerBall.instance.transform.position.y < 0.3f, 20f));
+        Assert.True(Play.WaitFor(() => PlayerBall.instance.BallVelocity.magnitude < 1f && PlayerBall.instance.transform.position.y < 0.3f, 20f));
         Play.Tap("UI", "Evt_GameScreen_Flipper_PointerDown", 0.3f);
         Assert.True(PlayerBall.instance.BallVelocity.magnitude > 5f);
         Play.Tap("UI", "Evt_GameScreen_Flipper_PointerUp");
+
+        int shakes = PlayerMain.instance.ShakeCount;
+        SpecialNearCrates();
+        Assert.Single(UnityEngine.Object.FindObjectsOfType<ShakeInRoom>());
+        // The pieces broken and the next hit make a combo: its hit text is bold.
+        Assert.True(Play.WaitFor(() => Array.Exists(UnityEngine.Object.FindObjectsOfType<Text>(), t => t.name.StartsWith("HitScore") && t.fontStyle == FontStyle.Bold), 2f));
+        Assert.True(Play.WaitFor(() => PlayerMain.instance.ShakeCount == shakes + 1, 10f));
     }
 
     [Fact]
-    public void Job08_ShakePushesTheBallAndShakeLootAddsOne()
+    public void Job08_ShakePushesTheBallAndTakesOneShake()
     {
         EnterRoom();
         int shakes = PlayerMain.instance.ShakeCount;
-        Assert.True(WaitFor(() => PlayerBall.instance.BallVelocity.magnitude < 1f, 20f));
+        Assert.True(Play.WaitFor(() => PlayerBall.instance.BallVelocity.magnitude < 1f, 20f));
 
         Play.Tap("Shake", wait: 0.05f);
 
         Assert.Equal(shakes - 1, PlayerMain.instance.ShakeCount);
         Assert.True(PlayerBall.instance.BallVelocity.magnitude > 5f);
-
-        PlayerMain.instance.AddRoomLoot(UnityEngine.Object.Instantiate(PrefabController.ShakeInRoom, PlayerBall.instance.transform.position, Quaternion.identity));
-        PlayerMain.instance.CollectAllLoot();
-        Assert.True(WaitFor(() => PlayerMain.instance.ShakeCount == shakes, 3f));
     }
 
     [Fact]
@@ -106,7 +107,7 @@ public class RoomTests
         Assert.NotEqual("0", Play.Text("Game/Goal").Split(' ')[0]);
         Assert.Equal(1, ProgressStateController.PersistentData._themeProgresses[0]._levelProgress[3]._questStatus[0]);
         Assert.True(ProgressStateController.PersistentData._themeProgresses[0]._levelProgress[4]._unlocked);
-        Assert.True(WaitFor(() => UI.instance.ExploReady, 6f));
+        Assert.True(Play.WaitFor(() => UI.instance.ExploReady, 6f));
     }
 
     [Fact]
@@ -118,11 +119,11 @@ public class RoomTests
         Assert.Equal(1, PlayerQuestsController.CurrentQuestStatus(0));
 
         SpecialNearCrates();
-        Assert.True(WaitFor(() => UI.instance.IsBetweenRooms, 30f));
+        Assert.True(Play.WaitFor(() => UI.instance.IsBetweenRooms, 30f));
         Vector3 exitOut = Host.Find("Out").transform.position;
         Host.Wait(0.6f);
         Assert.True(Vector3.Distance(exitOut, PlayerBall.instance.transform.position) < 0.5f);
-        Assert.True(WaitFor(() => Play.Shown("Summary/Continue"), 30f));
+        Assert.True(Play.WaitFor(() => Play.Shown("Summary/Continue"), 30f));
 
         Play.Tap("Summary/Continue", wait: 3f);
 
@@ -142,9 +143,9 @@ public class RoomTests
         // A shake picked up above the normal amount and left at the end is kept for the next run.
         PlayerMain.instance.AddShake(1);
 
-        Assert.True(WaitFor(() => Play.Shown("Results/Tap"), 40f));
+        Assert.True(Play.WaitFor(() => Play.Shown("Results/Tap"), 40f));
         Assert.Equal(1, (int)Play.Saved(folder)["_nextGameAdditionalShakes"]);
-        Assert.True(WaitFor(() => UI.instance.CoinCount > 0, 10f));
+        Assert.True(Play.WaitFor(() => UI.instance.CoinCount > 0, 10f));
         Assert.Equal(UI.instance.MaxShakeAmount + 1, PlayerMain.instance.ShakeCount);
         Host.Wait(2f);
         Assert.Equal(run.TrueScore.ToString(), Play.Text("Results/Score"));
@@ -174,7 +175,7 @@ public class RoomTests
         Play.Tap("QuestPopup/Dismiss", wait: 2f);
 
         Play.Tap("Shake");
-        Assert.True(WaitFor(() => Play.Shown("QuestPopup"), 2f));
+        Assert.True(Play.WaitFor(() => Play.Shown("QuestPopup"), 2f));
         Assert.True(ProgressStateController.PersistentData._themeProgresses[0]._levelProgress[2]._unlocked);
         Assert.True((bool)Play.Saved(folder)["_progressState"]["_themeProgresses"][0]["_levelProgress"][2]["_unlocked"]);
     }
