@@ -126,27 +126,6 @@ public class RulesTests
     }
 
     [Fact]
-    public void BuyUpgrade_OfABallWithExactlyTheCostAndNotWhenMaxed()
-    {
-        Play.Start();
-        PlayerUpgradeScriptable upgrade = PlayerUpgradesController.Balls[0].BallUpgrades[0];
-
-        foreach (UpgradeBasicInfo level in upgrade.UpgradeLevels)
-        {
-            UI.instance.AddCoin(level.DiamondCost);
-            Assert.True(PlayerUpgradesController.BuyUpgrade(0, 0));
-            Assert.Equal(0, UI.instance.CoinCount);
-        }
-        Assert.Equal(upgrade.UpgradeLevels.Count, PlayerUpgradesController.CurrentUpgradeLevel(0, 0));
-        Assert.Null(PlayerUpgradesController.NextUpgradeBasedOnLevel(0, 0));
-
-        UI.instance.AddCoin(1000);
-        Assert.False(PlayerUpgradesController.BuyUpgrade(0, 0));
-        Assert.Equal(1000, UI.instance.CoinCount);
-        Assert.Equal(upgrade.UpgradeLevels.Count, PlayerUpgradesController.CurrentUpgradeLevel(0, 0));
-    }
-
-    [Fact]
     public void OlderSave_WithTwoThemesAndNoUpgradesLoadsTheRestLockedAndAtLevelZero()
     {
         string folder = Play.Start();

@@ -39,6 +39,33 @@ public class ShopTests
     }
 
     [Fact]
+    public void UpgradeScreen_BuysAnUpgradeUpToMaxedAndTheNextRunsHitsScoreMore()
+    {
+        Play.Start();
+        PlayerUpgradeScriptable score = PlayerUpgradesController.GlobalUpgrades[0];
+        foreach (UpgradeBasicInfo level in score.UpgradeLevels)
+        {
+            UI.instance.AddCoin(level.DiamondCost);
+        }
+        Play.Tap("Navigation/Upgrades", wait: 0.5f);
+
+        for (int i = 0; i < score.UpgradeLevels.Count; i++)
+        {
+            Play.Tap(Buy, wait: 1.5f);
+        }
+        Assert.Equal(0, UI.instance.CoinCount);
+        Assert.True(Play.Shown("UpgradeScreen/List/Field/Maxed"));
+        Assert.Equal(score.UpgradeDescription(score.UpgradeLevels.Count), Play.Text("UpgradeScreen/List/Field/Description"));
+
+        Play.Tap("Navigation/Home", wait: 0.5f);
+        Play.Tap("LevelButton1/Button", "Evt_Clicked");
+        Play.Tap("Confirm");
+        // A hit is worth 10 or 20 points times the combo level, and 30% more with the upgrade maxed.
+        Assert.True(Play.WaitFor(() => Play.Shown("HitScore"), 10f));
+        Assert.Equal(0, int.Parse(Play.Text("HitScore")) % 13);
+    }
+
+    [Fact]
     public void Balls_BoughtWithDiamondsChosenWithArrowsAndPlayedAfterRestart()
     {
         string folder = Play.Start();
