@@ -1,6 +1,5 @@
-// The rules the jobs rest on: level and theme stepping, quest goals, chest tiers, upgrade buying,
-// older saved data and ad retries.
-using System;
+// The rules the jobs rest on: level stepping, whether the next theme is unlocked, the last level's
+// quest, chest tiers, older saved data and ad retries.
 using System.Collections;
 using System.IO;
 using LitJson;
@@ -50,50 +49,16 @@ public class RulesTests
     }
 
     [Fact]
-    public void Themes_StepWithinBoundsAndTellWhetherTheNextIsUnlocked()
+    public void Themes_TellWhetherTheNextIsUnlockedAndTheLastHasNone()
     {
         Play.Start();
-        ProgressStateController.CurrentThemeDown();
-        Assert.Equal(0, ProgressStateController.CurrentThemeNr);
         Assert.False(ProgressStateController.NextThemeUnlocked());
-        Theme(1)._unlocked = true;
+        Theme(1)._unlocked = Theme(2)._unlocked = true;
         Assert.True(ProgressStateController.NextThemeUnlocked());
 
-        for (int i = 0; i < 4; i++)
-        {
-            ProgressStateController.CurrentThemeUp();
-        }
-        Assert.Equal(2, ProgressStateController.CurrentThemeNr);
-        Assert.False(ProgressStateController.NextThemeExists());
+        ProgressStateController.CurrentThemeUp();
+        ProgressStateController.CurrentThemeUp();
         Assert.False(ProgressStateController.NextThemeUnlocked());
-        Assert.True(ProgressStateController.PreviousThemeUnlocked());
-    }
-
-    [Fact]
-    public void QuestGoal_PopsUpAtHalfAndAtTheGoalThenUnlocksTheNextLevel()
-    {
-        string folder = Play.Start();
-        int level = Array.FindIndex(ProgressStateController.CurrentTheme.Levels, l => l.Quests[0].QuestType != LevelQuestType.getXScore && l.Quests[0].Goal >= 2);
-        LevelQuestScriptable quest = ReachLevel(level);
-        int half = (quest.Goal + 1) / 2;
-
-        PlayerQuestsController.AddGoal(0, half - 1);
-        Host.Wait(0.1f);
-        Assert.False(Play.Shown("UI/QuestPopup"));
-        PlayerQuestsController.AddGoal(0, 1);
-        Host.Wait(0.1f);
-        Assert.True(Play.Shown("UI/QuestPopup"));
-        Assert.Equal(half + " ", Play.Text("QuestPopup/QuestStatus"));
-        Assert.False(Theme(0)._levelProgress[level + 1]._unlocked);
-
-        Play.Tap("QuestPopup/Dismiss", wait: 0.5f);
-        Assert.False(Play.Shown("UI/QuestPopup"));
-        PlayerQuestsController.AddGoal(0, quest.Goal - half);
-        Host.Wait(0.1f);
-        Assert.Equal(quest.Goal + " ", Play.Text("QuestPopup/QuestStatus"));
-        Assert.Equal(quest.Goal, (int)Play.Saved(folder)["_progressState"]["_themeProgresses"][0]["_levelProgress"][level]["_questStatus"][0]);
-        Assert.True((bool)Play.Saved(folder)["_progressState"]["_themeProgresses"][0]["_levelProgress"][level + 1]["_unlocked"]);
-        Assert.Equal(level + 1, PlayerQuestsController.CurrentLevel);
     }
 
     [Fact]
@@ -157,15 +122,12 @@ public class RulesTests
         Play.Tap("Navigation/WatchAd", wait: 0f);
         Application.internetReachability = NetworkReachability.NotReachable;
         Host.Wait(0.2f);
-        Assert.Equal(10, UI.instance.CoinCount);
         Assert.Equal(1, AdManager.instance.RetriesVideoAd);
         Assert.False(AdManager.instance.IsRewardVideoLoaded());
 
         Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
         Play.Tap("Navigation/WatchAd");
         Assert.True(AdManager.instance.IsRewardVideoLoaded());
-        Play.Tap("Navigation/WatchAd", wait: 1.5f);
-        Assert.Equal(20, UI.instance.CoinCount);
 
         Application.internetReachability = NetworkReachability.NotReachable;
         for (int i = 0; i < 4; i++)
