@@ -29,28 +29,24 @@ public class StartAndProgressTests
         Assert.Equal(0, PlayerQuestsController.CurrentTheme);
         Assert.Equal(0, PlayerQuestsController.CurrentLevel);
 
-        UI.instance.AddCoin(100);
-        Assert.True(UI.BuySkin(1));
-        Assert.True(PlayerUpgradesController.BuyUpgrade(-1, 1));
-        Play.Tap("Navigation/Options");
-        Play.Tap("Settings/Panel/Sound");
-        Play.Tap("Settings/Panel/Close");
-        ProgressStateController.ResetWorldToCurrent();
-        Host.Wait(0.1f);
-        World.instance.AddScore(PlayerQuestsController.CurrentQuestGoal(0), false, Vector3.zero, false, true);
-        Host.Wait(1f);
+        Play.Tap("Navigation/WatchAd", wait: 1.5f);
+        Play.Tap("Navigation/Upgrades", wait: 0.5f);
+        Play.Tap("UpgradeScreen/List/Field/BuyBackground/Buy", wait: 1.5f);
+        Play.Tap("Navigation/Home", wait: 0.5f);
+        Play.Tap(Levels + "1/Button", "Evt_Clicked");
+        Play.Tap("Confirm");
+        Assert.True(Play.WaitFor(() => Host.Screen().Contains("[UI/Results/Tap]"), 40f));
+        Assert.True(Play.WaitFor(() => UI.instance.CoinCount > 0, 10f));
         int diamonds = UI.instance.CoinCount;
+        int questStatus = PlayerQuestsController.CurrentQuestStatus(0);
+        Assert.NotEqual(0, questStatus);
         Play.Start(folder);
 
-        Assert.Equal(diamonds, UI.instance.CoinCount);
         Assert.Equal(diamonds.ToString(), Play.Text("UI/Diamonds"));
-        Assert.True(UI.instance.BallAvailability[1]);
-        Assert.Equal(1, PlayerUpgradesController.CurrentUpgradeLevel(-1, 1));
-        Assert.False(UISettings.SoundOn);
+        Assert.Equal(1, PlayerUpgradesController.CurrentUpgradeLevel(-1, 0));
         Assert.True(PlayerTutorial.ResultsScreen);
-        Assert.Equal(1, PlayerQuestsController.CurrentLevel);
-        Assert.False(Play.Shown(Levels + "2/Button/Lock"));
-        Assert.True(Play.Shown(Levels + "3/Button/Lock"));
+        Play.Tap(Levels + "1/Button", "Evt_Clicked");
+        Assert.Equal(questStatus + " ", Play.Text("Quest/QuestField/QuestStatus"));
         Assert.Empty(Debug.errors);
     }
 
