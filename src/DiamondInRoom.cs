@@ -21,6 +21,7 @@ public class DiamondInRoom : MonoBehaviour
             if (Vector3.Distance(transform.position, PlayerMain.DiamondInRoomTarget.position) < 0.1f)
             {
                 UI.instance.AddCoin(1);
+                PlayerQuestsController.AddDiamonds(1);
                 Destroy(gameObject);
             }
         }

@@ -9,8 +9,8 @@ using Random = UnityEngine.Random;
 public class RoomTests
 {
     // A fresh game (seeded, so the room plays the same each time) in the room of the given level,
-    // which may be given another theme's look.
-    static string EnterRoom(int levelNr = 1, Themes? look = null)
+    // which may be given another theme's look; before, if given, changes the content first.
+    static string EnterRoom(int levelNr = 1, Themes? look = null, Action before = null)
     {
         string folder = Play.Start();
         if (levelNr > 1)
@@ -28,6 +28,7 @@ public class RoomTests
         {
             Host.Set(ProgressStateController.CurrentTheme.Levels[levelNr - 1], "_ThemeForLevel", look.Value);
         }
+        before?.Invoke();
         Random.InitState(7);
         Play.Tap("LevelButton" + levelNr + "/Button", "Evt_Clicked");
         Play.Tap("Confirm");
@@ -36,12 +37,12 @@ public class RoomTests
     }
 
     // The special, pressed when charged and the ball is beside a crate's pieces (seeded, so the
-    // crates it breaks drop the same loot each time: one shake).
-    static void SpecialNearCrates()
+    // crates it breaks drop the same loot each time: with 63 one shake, with 13 two diamonds).
+    static void SpecialNearCrates(int seed = 63)
     {
         Assert.True(Play.WaitFor(() => UI.instance.ExploReady && Array.FindAll(UnityEngine.Object.FindObjectsOfType<DestructibleMain>(),
             d => d.Points >= 20 && Vector3.Distance(d.transform.position, PlayerBall.instance.transform.position) < 2f).Length >= 2, 20f));
-        Random.InitState(63);
+        Random.InitState(seed);
         Play.Tap("Special");
     }
 
@@ -160,6 +161,23 @@ public class RoomTests
         Assert.False(Play.Shown("Results/Tap"));
         Assert.True(PlayerBall.instance.BallVelocity.magnitude > 0f);
         Assert.Equal("2 / 2", Play.Text("Game/Quest"));
+    }
+
+    [Fact]
+    public void DiamondQuest_CountsEachDiamondLootThatReachesTheCounter()
+    {
+        EnterRoom(before: () =>
+        {
+            LevelScriptable level = ProgressStateController.CurrentTheme.Levels[0];
+            Host.Set(level.Quests[0], "_PlayerQuestType", LevelQuestType.gatherXDiamonds);
+            PlayerQuestsController.SetLevel(0, 0, level);
+        });
+
+        SpecialNearCrates(13);
+
+        Assert.True(Play.WaitFor(() => UI.instance.CoinCount == 2, 10f));
+        Assert.Equal(2, PlayerQuestsController.CurrentQuestStatus(0));
+        Assert.Equal("2 / 1000", Play.Text("Game/Quest"));
     }
 
     [Fact]
