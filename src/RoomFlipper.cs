@@ -47,6 +47,7 @@ public class RoomFlipper : MonoBehaviour
         LoadUpgradeInfo();
 
         startRot = transform.localRotation;
+        targetRotation = startRot;
         angleBetween = Quaternion.Angle(startRot, maxRot);
 
     }

@@ -84,6 +84,24 @@ public class RoomTests
     }
 
     [Fact]
+    public void RotatingFlipper_RestsUntilPressedThenTurnsToItsMax()
+    {
+        Quaternion max = Quaternion.Euler(0f, 0f, 30f);
+        EnterRoom(before: () =>
+        {
+            RoomFlipper prefab = PrefabController.Patterns[0].WallPattern.GetComponentsInChildren<RoomFlipper>(true)[0];
+            prefab.rotationType = true;
+            prefab.maxRot = max;
+        });
+        RoomFlipper flipper = UnityEngine.Object.FindObjectsOfType<RoomFlipper>()[0];
+
+        Assert.True(flipper.transform.localRotation == Quaternion.identity);
+        Assert.False(flipper.GetComponent<BoxCollider>().enabled);
+        Play.Tap("UI", "Evt_GameScreen_Flipper_PointerDown", 0.5f);
+        Assert.True(flipper.transform.localRotation == max);
+    }
+
+    [Fact]
     public void Job08_ShakePushesTheBallAndTakesOneShake()
     {
         EnterRoom();
