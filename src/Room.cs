@@ -37,7 +37,7 @@ public class Room : MonoBehaviour
 
     public int DestructiblesToDestroy
     {
-        get { return (int)(_destructiblesLimit * _percentageToDestroy + 1); }
+        get { return Mathf.CeilToInt(_destructiblesLimit * _percentageToDestroy); }
     }
 
     public Room_Exit RoomExit

@@ -149,7 +149,7 @@ public class RoomTests
         Assert.True(first == null);
         Assert.NotNull(World.instance.CurrentRoom);
         Assert.False(UI.instance.IsBetweenRooms);
-        Assert.Equal("0 / 4", Play.Text("Game/Goal"));
+        Assert.Equal("0 / 3", Play.Text("Game/Goal"));
         Assert.Equal(2, ProgressStateController.PersistentData._themeProgresses[0]._levelProgress[2]._questStatus[0]);
         Assert.True(ProgressStateController.PersistentData._themeProgresses[0]._levelProgress[3]._unlocked);
     }
