@@ -189,8 +189,8 @@ public class ProgressStateController : MonoBehaviour
     }
 
     /// <summary>
-    /// Starts a fresh game: makes the data if none exists, resets the themes, puts quests on the
-    /// first level of the first theme and marks the data loaded.
+    /// Starts a fresh game: makes the data if none exists, resets the themes and the highest level,
+    /// puts quests on the first level of the first theme and marks the data loaded.
     /// </summary>
     public static void ResetData()
     {
@@ -200,6 +200,7 @@ public class ProgressStateController : MonoBehaviour
         }
 
         Instance._persistentData.Reset();
+        Instance._persistentData._highestLevel = 0;
 
         PlayerQuestsController.SetLevel(0, 0, ProgressStateController.ThemesInProgressOrder[0].Levels[0], true);
 
