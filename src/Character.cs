@@ -219,6 +219,7 @@ public class Character : MonoBehaviour
     public void EndGame()
     {
         _CharacterAnimator.enabled = false;
+        StopCoroutine(_getHitCoroutine);
         _stopped = true;
     }
 }

@@ -453,7 +453,7 @@ public class PlayerBall : MonoBehaviour {
 			yield return new WaitForEndOfFrame ();
 		}
 		_destroyDestructiblesWhenColliding = true;
-		_BallRigidbody.mass = scaleModifier * _BallRigidbody.mass;
+		_BallRigidbody.mass = scaleModifier * _startMass;
 		yield return new WaitForSeconds (timeToLast);
 		_destroyDestructiblesWhenColliding = false;
 		_BallRigidbody.mass = _startMass;
@@ -563,7 +563,6 @@ public class PlayerBall : MonoBehaviour {
 		for (int i = 0; i < number; i++) {
 			GameObject tmp = Instantiate (PrefabController.Lightning, transform.position, transform.rotation) as GameObject;
 			tmp.transform.Rotate (new Vector3 (Random.Range (0, 360), Random.Range (0, 360), Random.Range (0, 360)));
-			tmp.transform.localScale *= 1f + PlayerUpgradesController.Current_Lightning_Size ().UpgradeAmountFloat;
 			GameObject tmpMesh = Instantiate (PrefabController.Balls [UI.instance.CurrentBall].VisualEffects [1], tmp.transform.position, tmp.transform.rotation) as GameObject;
 			tmpMesh.transform.SetParent (tmp.transform, true);
 			tmp.transform.localScale *= 1f + PlayerUpgradesController.Current_Lightning_Size ().UpgradeAmountFloat;
@@ -756,8 +755,8 @@ public class PlayerBall : MonoBehaviour {
 		_previousFixedDeltaPosition = transform.position;
 		Vector3 rng = new Vector3 (Random.Range (-1f, 1f), Random.Range (-1f, 1f), Random.Range (-1f, 1f));
 		rng = rng.normalized;
-		_BallRigidbody.AddForce (rng * 100f, ForceMode.Impulse);
 		_BallRigidbody.isKinematic = false;
+		_BallRigidbody.AddForce (rng * 100f, ForceMode.Impulse);
 		_BallCollider.enabled = true;
 		ResetBall ();
 	}

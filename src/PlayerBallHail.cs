@@ -28,6 +28,8 @@ public class PlayerBallHail : MonoBehaviour
                 else
                     PlayerBall.instance.StandardExplosion(RANGE, transform.position, true);
             }
+            else
+                PlayerBall.instance.StandardExplosion(RANGE, transform.position, true);
             Destroy(gameObject);
         }
     }

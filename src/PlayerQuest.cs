@@ -325,7 +325,7 @@ public class PlayerQuestsController : MonoBehaviour
 
 	private void CheckForNextPopup()
 	{
-		if(_popupsQueue.Count > 0)
+		if(_popupsQueue.Count > 0 && !_popupCurrentlyAppearing)
 		{
 			_popupCurrentlyAppearing = true;
 
