@@ -36,7 +36,7 @@ public class PlayerBallMesh : MonoBehaviour
 
         for(int i = 0; i < _MainMeshRenderers.Length; i++)
         {
-            Material[] materials = new Material[_MainMeshRenderers[i].materials.Length];
+            Material[] materials = new Material[_MainMeshRenderers[i].sharedMaterials.Length];
 
             for (int j = 0; j < materials.Length; j++)
                 materials[j] = PrefabController.DeactivatedBallMaterial;
@@ -49,7 +49,7 @@ public class PlayerBallMesh : MonoBehaviour
 
         for(int i = 0; i < _MainSkinnedMeshRenderers.Length; i++)
         {
-            Material[] materials = new Material[_MainSkinnedMeshRenderers[i].materials.Length];
+            Material[] materials = new Material[_MainSkinnedMeshRenderers[i].sharedMaterials.Length];
 
             for (int j = 0; j < materials.Length; j++)
                 materials[j] = PrefabController.DeactivatedBallMaterial;

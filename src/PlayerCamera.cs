@@ -28,6 +28,8 @@ public class PlayerCamera : MonoBehaviour
 
     private float _zoomTime, _shakeTime;
 
+    private IEnumerator _changeBackgroundColorsCoroutine;
+
     #endregion
 
     #region Properties
@@ -111,7 +113,10 @@ public class PlayerCamera : MonoBehaviour
 
     public void ChangeBackgroundColors(Color baseColor, Color gradientColor, bool force = false)
     {
-        StartCoroutine(ChangeBackgroundColorsCoroutine(baseColor, gradientColor, force));
+        if (_changeBackgroundColorsCoroutine != null)
+            StopCoroutine(_changeBackgroundColorsCoroutine);
+        _changeBackgroundColorsCoroutine = ChangeBackgroundColorsCoroutine(baseColor, gradientColor, force);
+        StartCoroutine(_changeBackgroundColorsCoroutine);
     }
 
     IEnumerator ChangeBackgroundColorsCoroutine(Color baseColorNew, Color gradientColorNew, bool force = false)

@@ -175,7 +175,7 @@ public class UINavigation : MonoBehaviour
 
         while (timeToTravel > 0)
         {
-            for(int a = 0; a < Random.Range(1, 5); a++)
+            for(int a = 0, count = Random.Range(1, 5); a < count; a++)
             {
                 GameObject tmp = Instantiate(travelingDiamond, start.position, Quaternion.identity);
                 tmp.transform.SetParent(parent, false);

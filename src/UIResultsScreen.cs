@@ -271,7 +271,7 @@ public class UIResultsScreen : MonoBehaviour
             _currentAcquiredBoxTier = CurrentBoxTier.none;
         }
 
-        _diamondsAcquired = UnityEngine.Random.Range(_TiersDiamondsMinimum[(int)_currentAcquiredBoxTier], _TiersDiamondsMaximum[(int)_currentAcquiredBoxTier]);
+        _diamondsAcquired = UnityEngine.Random.Range(_TiersDiamondsMinimum[(int)_currentAcquiredBoxTier], _TiersDiamondsMaximum[(int)_currentAcquiredBoxTier] + 1);
     }
 
     public void Evt_WaitForSceneLoad()

@@ -431,7 +431,7 @@ public class UIUpgradeScreen : MonoBehaviour
     {
         if (_currentBall >= 0)
         {
-            _currentPosition.x = -(_currentBall + 1) * 150;
+            _currentPosition.x = -(_currentBall + 1) * _DistanceBetweenBalls;
         }
         else if (_currentBall == -1)
         {
@@ -574,7 +574,7 @@ public class UIUpgradeScreen : MonoBehaviour
 
                 if (boughtSuccessfully)
                 {
-                    AnalyticsWrapper.Event_BallBought(PrefabController.Balls[_currentBall].BallName);
+                    AnalyticsWrapper.Event_BallBought(PlayerUpgradesController.Balls[_currentBall].BallName);
                     int ballCount = 0;
                     foreach (bool item in UI.instance.BallAvailability)
                     {
@@ -593,9 +593,9 @@ public class UIUpgradeScreen : MonoBehaviour
                 Debug.LogError("Buying skin you already have.");
             }
         }
-        else
+        else if (_currentBall >= 0)
         {
-            AnalyticsWrapper.Event_SelectedBallUserProperty(PrefabController.Balls[_currentBall].BallName);
+            AnalyticsWrapper.Event_SelectedBallUserProperty(PlayerUpgradesController.Balls[_currentBall].BallName);
         }
     }
     #endregion
