@@ -108,6 +108,7 @@ public class AdManager : MonoBehaviour {
             {
                 _bannerView.OnAdLoaded -= HandleBannerLoaded;
                 _bannerView.OnAdFailedToLoad -= HandleBannerFailedToLoad;
+                _bannerView.Destroy();
                 _bannerView = null;
             }
             _bannerView = new BannerView(ID_BANNER_AD, AdSize.Banner, AdPosition.Bottom);

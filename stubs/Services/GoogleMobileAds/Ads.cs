@@ -67,12 +67,16 @@ namespace GoogleMobileAds.Api
             AdLoader.Load(() => OnAdLoaded?.Invoke(this, EventArgs.Empty), e => OnAdFailedToLoad?.Invoke(this, e));
         }
 
-        // No screen here: showing and hiding the banner change nothing.
+        // No screen here: showing, hiding and destroying the banner change nothing.
         public void Show()
         {
         }
 
         public void Hide()
+        {
+        }
+
+        public void Destroy()
         {
         }
     }
