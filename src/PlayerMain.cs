@@ -18,7 +18,7 @@ public class PlayerMain : MonoBehaviour
 
 	[SerializeField] private PlayerBall _PlayerBall;
 	[SerializeField] private Transform _ChargeFullExplosionPlace;
-	public Vector3 _ChargeFullExplosionPosition => instance._ChargeFullExplosionPlace.position;
+	public Vector3 ChargeFullExplosionPosition => instance._ChargeFullExplosionPlace.position;
 
 	[SerializeField] private Animation _PlayerAnimation;
 
