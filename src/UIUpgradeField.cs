@@ -33,7 +33,7 @@ public class UIUpgradeField : MonoBehaviour
     int _ballNr = -2;
     int _upgradeNr = -1;
 
-    public void Setup(PlayerUpgradeScriptable scriptable, bool specialActive, int ballNr, int upgradeNr)
+    public void Setup(PlayerUpgradeScriptable scriptable, bool unlocked, int ballNr, int upgradeNr)
     {
         _upgrade = scriptable;
         _IconImage.sprite = scriptable.UpgradeIcon;
@@ -49,7 +49,7 @@ public class UIUpgradeField : MonoBehaviour
         gameObject.SetActive(true);
         transform.localScale = Vector3.one;
 
-        if (!specialActive)
+        if (!unlocked)
         {
             SetUpgradeFieldInactive();
         }
