@@ -89,14 +89,14 @@ public class UIStartScreen : MonoBehaviour
         _TutorialHandStartGameButton.SetActive(false);
     }
 
-    public void RoomClicked(int nr, bool isActive)
+    public void RoomClicked(int nr, bool unlocked)
     {
         if (!_isSwitching && _currentlyChosenRoom == -1)
         {
             _currentlyChosenRoom = nr;
             _isSwitching = true;
 
-            if (isActive)
+            if (unlocked)
             {
                 _UILevelQuestScreen.Open();
 
@@ -174,7 +174,7 @@ public class UIStartScreen : MonoBehaviour
     private void CheckThemeForUnlockedRooms()
     {
         _lastUnlockedRoom = -1;
-        int lastLockRoom = -1;
+        int roomToPlayNext = -1;
         for(int i = 0; i < _buttons.Length; i++)
         {
             _buttons[i].UpdateButtonNrAndColor(ProgressStateController.CurrentTheme.Levels[i].IDInProgressStateController + 1, ProgressStateController.CurrentTheme.RoomButtonsColor);
@@ -190,9 +190,9 @@ public class UIStartScreen : MonoBehaviour
             } else
             {
                 _buttons[i].Lock();
-                if(lastLockRoom == -1)
+                if(roomToPlayNext == -1)
                 {
-                    lastLockRoom = i - 1;
+                    roomToPlayNext = i - 1;
                 }
             }
             _buttons[i].PulseOff();
@@ -220,11 +220,11 @@ public class UIStartScreen : MonoBehaviour
         if(!ProgressStateController.NextThemeUnlocked() && 
             ProgressStateController.PersistentData._themeProgresses[ProgressStateController.CurrentThemeNr]._levelProgress[7]._unlocked)
         {
-            lastLockRoom = 7;
+            roomToPlayNext = 7;
         }
-        if(lastLockRoom > -1)
+        if(roomToPlayNext > -1)
         {
-            _buttons[lastLockRoom].PulseOn();
+            _buttons[roomToPlayNext].PulseOn();
         }
     }
 
