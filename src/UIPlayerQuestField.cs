@@ -151,9 +151,9 @@ public class UIPlayerQuestField : MonoBehaviour
         _UIQuestScreen.Switched();
     }
 
-    public void Evt_RespawnPopOnDiamondNr(int diamondCount)
+    public void Evt_RespawnPopOnDiamondNr(int diamondNr)
     {
-        GameObject tmp = Instantiate(_ClaimAnimationDiamondSpark, _ClaimAnimationDiamonds[diamondCount].position, _ClaimAnimationDiamonds[diamondCount].rotation);
+        GameObject tmp = Instantiate(_ClaimAnimationDiamondSpark, _ClaimAnimationDiamonds[diamondNr].position, _ClaimAnimationDiamonds[diamondNr].rotation);
         tmp.transform.SetParent(transform, true);
         tmp.transform.localScale = Vector3.one;
     }
