@@ -179,9 +179,9 @@ public class UINavigation : MonoBehaviour
             {
                 GameObject tmp = Instantiate(travelingDiamond, start.position, Quaternion.identity);
                 tmp.transform.SetParent(parent, false);
-                MoveTowards tmp2 = tmp.GetComponent<MoveTowards>();
+                MoveTowards mover = tmp.GetComponent<MoveTowards>();
 
-                tmp2.Setup(start, target, originalDuration, -3, -1);
+                mover.Setup(start, target, originalDuration, -3, -1);
             }
 
             yield return new WaitForEndOfFrame();
