@@ -71,19 +71,19 @@ public class Room : MonoBehaviour
         _wallsParent.SetParent (transform, true);
         _wallsParent.name = "Walls  (" + _wallsParent.name + ")";
 
-        Room_Walls rW = _wallsParent.GetComponent<Room_Walls>();
-        _roomLight = rW.RoomLight;
+        Room_Walls roomWalls = _wallsParent.GetComponent<Room_Walls>();
+        _roomLight = roomWalls.RoomLight;
 
-        _roomEntryDestination = rW.RoomEntry.transform;
+        _roomEntryDestination = roomWalls.RoomEntry.transform;
 
         _destructiblesParent = destructibles.transform;
         _destructiblesParent.SetParent(transform, true);
         _destructiblesParent.name = "Destructibles  (" + _destructiblesParent.name + ")";
 
-        Room_Destructibles dM = _destructiblesParent.GetComponent<Room_Destructibles>();
-        _percentageToDestroy = dM.PercentageToDestroy;
+        Room_Destructibles roomDestructibles = _destructiblesParent.GetComponent<Room_Destructibles>();
+        _percentageToDestroy = roomDestructibles.PercentageToDestroy;
 
-        _roomExit = dM.RoomExit.Respawn();
+        _roomExit = roomDestructibles.RoomExit.Respawn();
 
         _rngThemeChosen = themeNr;
         _patternChosen = patternNr;
