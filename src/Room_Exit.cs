@@ -168,12 +168,12 @@ public class Room_Exit : MonoBehaviour
 
     public Room_Exit Respawn()
     {
-        float dp = Time.deltaTime + 0.01f;
-        GameObject gO = (GameObject)Instantiate(PrefabController.Exit, transform.position, transform.rotation);
-        gO.transform.localScale = transform.localScale;
-        gO.transform.SetParent(transform.parent, true);
-        Destroy(gameObject, dp);
+        float destroyDelay = Time.deltaTime + 0.01f;
+        GameObject newExit = Instantiate(PrefabController.Exit, transform.position, transform.rotation);
+        newExit.transform.localScale = transform.localScale;
+        newExit.transform.SetParent(transform.parent, true);
+        Destroy(gameObject, destroyDelay);
 
-        return gO.GetComponent<Room_Exit>();
+        return newExit.GetComponent<Room_Exit>();
     }
 }
