@@ -36,21 +36,21 @@ public class NestedPrefabThemeObjectScript : MonoBehaviour
     {
         Destroy(_EditorMesh);
 
-        GameObject gO = (GameObject)Instantiate(PrefabController.GetThemes[(int)_ThemeNr].Prefab(_ThemeObjectTypeNr), transform.position, transform.rotation);
-        gO.transform.localScale = transform.localScale;
+        GameObject themeObject = Instantiate(PrefabController.GetThemes[(int)_ThemeNr].Prefab(_ThemeObjectTypeNr), transform.position, transform.rotation);
+        themeObject.transform.localScale = transform.localScale;
 
-        if (gO.CompareTag("Destructible"))
+        if (themeObject.CompareTag("Destructible"))
         {
-            DestructibleMain dM = gO.GetComponent<DestructibleMain>();
+            DestructibleMain dM = themeObject.GetComponent<DestructibleMain>();
             dM.SetFromAnotherDestructible(transform.GetComponent<DestructibleMain>());
         }
-        else if (gO.CompareTag("Character"))
+        else if (themeObject.CompareTag("Character"))
         {
-            Character character = gO.GetComponent<Character>();
+            Character character = themeObject.GetComponent<Character>();
             character.SetFromAnotherCharacter(transform.GetComponent<Character>());
         }
 
-        gO.transform.SetParent(transform.parent, true);
+        themeObject.transform.SetParent(transform.parent, true);
         Destroy(gameObject, 0.1f);
     }
 
