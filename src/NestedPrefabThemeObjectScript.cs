@@ -78,7 +78,7 @@ public class NestedPrefabThemeObjectScript : MonoBehaviour
                 DestroyImmediate(_EditorMesh);
             }
 
-            _EditorMesh = (GameObject)Instantiate(PrefabController.GetThemes[(int)_ThemeNr].Prefab(_ThemeObjectTypeNr), transform.position, transform.rotation);
+            _EditorMesh = Instantiate(PrefabController.GetThemes[(int)_ThemeNr].Prefab(_ThemeObjectTypeNr), transform.position, transform.rotation);
             _EditorMesh.transform.localScale = transform.localScale;
 
             if (_EditorMesh.CompareTag("Destructible"))

@@ -75,7 +75,7 @@ public class Room_Destructibles : MonoBehaviour
 
                         if (name.Equals(PrefabController.GetThemes[(int)_ThemeNr].Prefab(secondary).name))
                         {
-                            GameObject basePrefab = (GameObject)Instantiate(PrefabController.BaseObject, transform.GetChild(childm).position, transform.GetChild(childm).rotation);
+                            GameObject basePrefab = Instantiate(PrefabController.BaseObject, transform.GetChild(childm).position, transform.GetChild(childm).rotation);
                             basePrefab.transform.SetParent(transform);
                             basePrefab.transform.localScale = transform.GetChild(childm).transform.localScale;
 

@@ -69,7 +69,7 @@ public class Room_Exit : MonoBehaviour
             Debug.LogError("Not enough Material Numbers added.");
         }
 
-        _lightsStep = 1.0f / (float)_MaterialNumbers.Length;
+        _lightsStep = 1.0f / _MaterialNumbers.Length;
 
         for (int i = 0; i < _LampAnimationGameObjects.Length; i++)
         {
