@@ -51,7 +51,7 @@ public class Room_Destructibles : MonoBehaviour
                 {
                     foundIt = false;
 
-                    for (int secondary = 0; secondary < PrefabController.GetThemes[(int)_ThemeNr].ObjectCount; secondary++)
+                    for (int objectTypeNr = 0; objectTypeNr < PrefabController.GetThemes[(int)_ThemeNr].ObjectCount; objectTypeNr++)
                     {
                         name = transform.GetChild(childm).name;
 
@@ -73,7 +73,7 @@ public class Room_Destructibles : MonoBehaviour
                             }
                         }
 
-                        if (name.Equals(PrefabController.GetThemes[(int)_ThemeNr].Prefab(secondary).name))
+                        if (name.Equals(PrefabController.GetThemes[(int)_ThemeNr].Prefab(objectTypeNr).name))
                         {
                             GameObject basePrefab = Instantiate(PrefabController.BaseObject, transform.GetChild(childm).position, transform.GetChild(childm).rotation);
                             basePrefab.transform.SetParent(transform);
@@ -82,7 +82,7 @@ public class Room_Destructibles : MonoBehaviour
 
                             NestedPrefabThemeObjectScript npto = basePrefab.GetComponent<NestedPrefabThemeObjectScript>();
                             npto.SetTheme(_ThemeNr);
-                            npto.SetThemeObjectTypeNr(secondary);
+                            npto.SetThemeObjectTypeNr(objectTypeNr);
 
                             if (transform.GetChild(childm).CompareTag("Destructible"))
                             {
@@ -123,9 +123,9 @@ public class Room_Destructibles : MonoBehaviour
 
                 if (npto != null)
                 {
-                    GameObject gridSquare = npto.RespawnObjectInEditor();
-                    gridSquare.transform.SetParent(transform, true);
-                    gridSquare.name = npto.name;
+                    GameObject respawnedObject = npto.RespawnObjectInEditor();
+                    respawnedObject.transform.SetParent(transform, true);
+                    respawnedObject.name = npto.name;
 
                     DestroyImmediate(npto.gameObject);
                 }
