@@ -199,11 +199,11 @@ public class DestructibleMain : MonoBehaviour
         return bCount;
     }
 
-    public void SendForce(Vector3 a)
+    public void SendForce(Vector3 force)
     {
         if (_DestructibleRigidbody != null)
         {
-            _DestructibleRigidbody.AddForce(a, ForceMode.Impulse);
+            _DestructibleRigidbody.AddForce(force, ForceMode.Impulse);
         }
         else
         {
@@ -212,7 +212,7 @@ public class DestructibleMain : MonoBehaviour
 
             if (parentDestructible != null)
             {
-                parentDestructible.SendForce(a);
+                parentDestructible.SendForce(force);
             }
         }
     }
@@ -245,11 +245,11 @@ public class DestructibleMain : MonoBehaviour
     {
         gameObject.SetActive(true);
         _DestructibleRigidbody.isKinematic = true;
-        float _forcedMovementStep = Vector3.Distance(forcedMovTarget.position, transform.position);
+        float forcedMovementStep = Vector3.Distance(forcedMovTarget.position, transform.position);
         for (int i = 0; i < 10; i++)
         {
             yield return new WaitForFixedUpdate();
-            transform.position = Vector3.MoveTowards(transform.position, forcedMovTarget.position, 10f * Time.fixedDeltaTime * _forcedMovementStep);
+            transform.position = Vector3.MoveTowards(transform.position, forcedMovTarget.position, 10f * Time.fixedDeltaTime * forcedMovementStep);
             if (Vector3.Distance(transform.position, forcedMovTarget.position) < 0.2f)
             {
                 break;
