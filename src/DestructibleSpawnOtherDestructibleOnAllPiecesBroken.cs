@@ -11,8 +11,8 @@ public class DestructibleSpawnOtherDestructibleOnAllPiecesBroken : MonoBehaviour
         {
             for (int i = 0; i < _ObjectsToRespawn.Length; i++)
             {
-                GameObject a = Instantiate(_ObjectsToRespawn[i], transform.position, transform.rotation);
-                a.transform.SetParent(World.instance.CurrentRoom.DestructiblesParent, true);
+                GameObject spawned = Instantiate(_ObjectsToRespawn[i], transform.position, transform.rotation);
+                spawned.transform.SetParent(World.instance.CurrentRoom.DestructiblesParent, true);
             }
         }
         Destroy(this);
