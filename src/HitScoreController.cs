@@ -12,20 +12,20 @@ public class HitScoreController : MonoBehaviour
 
     [SerializeField] private Animator _Animator;
 
-    public void Init(int dValue, RuntimeAnimatorController animationController, Vector3 position, FontType fType)
+    public void Init(int score, RuntimeAnimatorController animationController, Vector3 position, FontType fontType)
     {
         gameObject.SetActive(false);
 
         transform.SetParent(World.instance.TemporaryObjectsParent, true);
         transform.position = position;
 
-        _Text.text = dValue.ToString();
+        _Text.text = score.ToString();
 
-        if (fType == FontType.combo0)
+        if (fontType == FontType.combo0)
         {
             _Text.fontStyle = FontStyle.Normal;
         }
-        else if (fType == FontType.combo1)
+        else if (fontType == FontType.combo1)
         {
             _Text.fontStyle = FontStyle.Bold;
         }
