@@ -93,13 +93,13 @@ public class DeactivateAfterTime : MonoBehaviour {
         }
     }
 
-    public void SetTimer (float timeN) {
-        _timer = timeN;
-        _StartTimer = timeN;
+    public void SetTimer (float time) {
+        _timer = time;
+        _StartTimer = time;
     }
 
-    public void SetMovementVector (Vector3 newVector3) {
-        _MovementVector = newVector3;
+    public void SetMovementVector (Vector3 movementVector) {
+        _MovementVector = movementVector;
     }
     
 }
