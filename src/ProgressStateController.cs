@@ -330,9 +330,9 @@ public class ProgressStateController : MonoBehaviour
     /// <summary>
     /// Sets the in-theme level directly, with no range or unlock check.
     /// </summary>
-    public static void ConfirmStartingRoom(int newR)
+    public static void ConfirmStartingRoom(int levelInTheme)
     {
-        _currentLevelInTheme = newR;
+        _currentLevelInTheme = levelInTheme;
     }
 
     /// <summary>
