@@ -33,17 +33,17 @@ public class ProgressStatePersistentData
     /// 3 and 4. Saved entries past the configured count are dropped. ThemesInProgressOrder reads
     /// Instance, so the controller must already exist.
     /// </summary>
-    public ProgressStatePersistentData(ProgressStatePersistentData target)
+    public ProgressStatePersistentData(ProgressStatePersistentData source)
     {
-        this._highestLevel = target._highestLevel;
+        this._highestLevel = source._highestLevel;
 
         _themeProgresses = new ThemeProgress[ProgressStateController.ThemesInProgressOrder.Length];
 
         for(int i = 0; i < _themeProgresses.Length; i++)
         {
-            if(i < target._themeProgresses.Length)
+            if(i < source._themeProgresses.Length)
             {
-                _themeProgresses[i] = new ThemeProgress(target._themeProgresses[i]);
+                _themeProgresses[i] = new ThemeProgress(source._themeProgresses[i]);
             }
             else
             {
@@ -214,9 +214,9 @@ public class ProgressStateController : MonoBehaviour
     /// Copies the saved data through the copy constructor, then sets the quest level and the
     /// current theme and level from the highest level, so play opens at the furthest level reached.
     /// </summary>
-    public static void LoadData(ProgressStatePersistentData target)
+    public static void LoadData(ProgressStatePersistentData savedData)
     {
-        Instance._persistentData = new ProgressStatePersistentData(target);
+        Instance._persistentData = new ProgressStatePersistentData(savedData);
 
         PlayerQuestsController.SetLevel(HighestLevel.ThemeInProgressState, HighestLevel.LevelInThemeNr, HighestLevel, true);
 

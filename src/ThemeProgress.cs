@@ -20,11 +20,11 @@ public class LevelProgress
     {
     }
 
-    public LevelProgress(LevelProgress target)
+    public LevelProgress(LevelProgress source)
     {
-        _unlocked = target._unlocked;
-        _questStatus = (int[])target._questStatus.Clone();
-        _questClaimed = (bool[])target._questClaimed.Clone();
+        _unlocked = source._unlocked;
+        _questStatus = (int[])source._questStatus.Clone();
+        _questClaimed = (bool[])source._questClaimed.Clone();
     }
 
     /// <summary>
@@ -51,14 +51,14 @@ public class ThemeProgress
     {
     }
 
-    public ThemeProgress(ThemeProgress target)
+    public ThemeProgress(ThemeProgress source)
     {
-        _unlocked = target._unlocked;
-        _levelProgress = new LevelProgress[target._levelProgress.Length];
+        _unlocked = source._unlocked;
+        _levelProgress = new LevelProgress[source._levelProgress.Length];
 
         for (int i = 0; i < _levelProgress.Length; i++)
         {
-            _levelProgress[i] = new LevelProgress(target._levelProgress[i]);
+            _levelProgress[i] = new LevelProgress(source._levelProgress[i]);
         }
     }
 
