@@ -56,7 +56,7 @@ public class PoolingController : MonoBehaviour
         _ballParticleSystemsHit = new BallParticleHitController[10];
         for (int i = 0; i < _ballParticleSystemsHit.Length; i++)
         {
-            GameObject gO = (GameObject)Instantiate(PrefabController.PlayerBallWallHitVisualEffect);
+            GameObject gO = Instantiate(PrefabController.PlayerBallWallHitVisualEffect);
             SetPersistentParent(gO.transform);
             _ballParticleSystemsHit[i] = gO.GetComponent<BallParticleHitController>();
             _ballParticleSystemsHit[i].gameObject.SetActive(false);
@@ -69,7 +69,7 @@ public class PoolingController : MonoBehaviour
 
         for (int i = 0; i < _hitScoreTextArray.Length; i++)
         {
-            GameObject gO = (GameObject)Instantiate(PrefabController.instance.HitScorePrefab);
+            GameObject gO = Instantiate(PrefabController.instance.HitScorePrefab);
             SetPersistentParent(gO.transform);
             _hitScoreTextArray[i] = gO.GetComponent<HitScoreController>();
             _hitScoreTextArray[i].gameObject.SetActive(false);
