@@ -80,9 +80,9 @@ public class PoolingController : MonoBehaviour
 
     #region Sign requests
 
-    public void ShowScoreHitText(int dValue, RuntimeAnimatorController animationController, Vector3 position, FontType fType)
+    public void ShowScoreHitText(int score, RuntimeAnimatorController animationController, Vector3 position, FontType fontType)
     {
-        _hitScoreTextArray[_currentScoreHitCounter].Init(dValue, animationController, position, fType);
+        _hitScoreTextArray[_currentScoreHitCounter].Init(score, animationController, position, fontType);
 
         _currentScoreHitCounter++;
         if (_currentScoreHitCounter >= _hitScoreTextArray.Length)
