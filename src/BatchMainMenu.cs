@@ -12,10 +12,10 @@ public class BatchMainMenu : MonoBehaviour {
 	private string APIKey = "YOUR_BATCH_API_KEY";
 	void Start() {
         BatchPlugin.Push.GCMSenderID = "YOUR_GCM_SENDER_ID";
-		Config f = new Config();
-		f.AndroidAPIKey = APIKey;
+		Config config = new Config();
+		config.AndroidAPIKey = APIKey;
 
 		BatchPlugin.Push.Setup();
-		BatchPlugin.StartPlugin(f);
+		BatchPlugin.StartPlugin(config);
 	}
 }
