@@ -17,8 +17,7 @@ namespace VoxelBusters.NativePlugins.Demo
 		public static string GetScreenshotPath()
 		{
 			// The file name must match the one passed to CaptureScreenshot.
-			string	filePath = System.IO.Path.Combine(Application.persistentDataPath, "Screenshot.png");
-			return filePath;
+			return System.IO.Path.Combine(Application.persistentDataPath, "Screenshot.png");
 		}
 	}
 }
