@@ -192,7 +192,7 @@ namespace UnityEngine
                 go.transform._parent?._children.RemoveAll(c => ReferenceEquals(c, go.transform));
                 go.transform._parent = null;
             }
-            else if (obj is Transform) Debug.LogError("Can't destroy Transform component of '" + ((Transform)obj).name + "'.");
+            else if (obj is Transform) Debug.LogError("Can't destroy Transform component of '" + obj.name + "'.");
             else if (obj is Component comp)
             {
                 if (comp is Behaviour b)
