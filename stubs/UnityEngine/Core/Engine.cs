@@ -284,11 +284,11 @@ namespace UnityEngine
                     if (co._stack.Count == 0) { co._done = true; return; }
                     continue;
                 }
-                object y = top.Current;
-                if (y is IEnumerator nested) { co._stack.Push(nested); continue; }
-                co._wait = y; co._waitFrame = Time.frameCount; co._waitTick = _tick;
-                if (y is WaitForSeconds ws) co._until = Time.time + ws._seconds;
-                if (y is WaitForSecondsRealtime wr) co._until = Time.unscaledTime + wr._seconds;
+                object yielded = top.Current;
+                if (yielded is IEnumerator nested) { co._stack.Push(nested); continue; }
+                co._wait = yielded; co._waitFrame = Time.frameCount; co._waitTick = _tick;
+                if (yielded is WaitForSeconds ws) co._until = Time.time + ws._seconds;
+                if (yielded is WaitForSecondsRealtime wr) co._until = Time.unscaledTime + wr._seconds;
                 return;
             }
         }
@@ -333,11 +333,11 @@ namespace UnityEngine
             foreach (Component c in src._components)
             {
                 if (c is Transform) continue;
-                var n = (Component)Activator.CreateInstance(c.GetType(), true);
-                n.gameObject = go;
-                if (c is Behaviour b) ((Behaviour)n)._enabled = b._enabled;
-                go._components.Add(n);
-                map[c] = n; pairs.Add(new KeyValuePair<Component, Component>(c, n));
+                var copy = (Component)Activator.CreateInstance(c.GetType(), true);
+                copy.gameObject = go;
+                if (c is Behaviour b) ((Behaviour)copy)._enabled = b._enabled;
+                go._components.Add(copy);
+                map[c] = copy; pairs.Add(new KeyValuePair<Component, Component>(c, copy));
             }
             foreach (Transform ch in s._children)
             {

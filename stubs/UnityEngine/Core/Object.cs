@@ -69,12 +69,12 @@ namespace UnityEngine
         public GameObject(string name, params Type[] components)
         {
             this.name = name;
-            Type tt = Array.Find(components, t => typeof(Transform).IsAssignableFrom(t)) ?? typeof(Transform);
-            var tr = (Transform)Activator.CreateInstance(tt, true);
+            Type transformType = Array.Find(components, t => typeof(Transform).IsAssignableFrom(t)) ?? typeof(Transform);
+            var tr = (Transform)Activator.CreateInstance(transformType, true);
             tr.gameObject = this;
             _components.Add(tr);
             EngineLoop._all.Add(this);
-            foreach (Type t in components) if (t != tt) AddComponent(t);
+            foreach (Type t in components) if (t != transformType) AddComponent(t);
         }
 
         public Transform transform { get { return (Transform)_components[0]; } }

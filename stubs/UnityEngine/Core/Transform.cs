@@ -53,7 +53,7 @@ namespace UnityEngine
             if (relativeTo == Space.Self) localRotation = localRotation * q;
             else rotation = q * rotation;
         }
-        public void Translate(Vector3 t, Space relativeTo = Space.Self) { position += relativeTo == Space.Self ? rotation * t : t; }
+        public void Translate(Vector3 translation, Space relativeTo = Space.Self) { position += relativeTo == Space.Self ? rotation * translation : translation; }
         public void LookAt(Transform target) { rotation = Quaternion.LookRotation(target.position - position, Vector3.up); }
 
         public void SetParent(Transform p) { SetParent(p, true); }
