@@ -1,4 +1,4 @@
-// Jobs 6 to 12: a run from the quest screen's confirm into the room, play, shake, special, the
+// A run from the quest screen's confirm into the room, play, shake, special, the
 // exit to the next room, the end of the run with its results, and the level quests.
 using System;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// Jobs 16-18: the leaderboard, analytics events and the push plugin's start.
+// The leaderboard, analytics events and the push plugin's start.
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;

@@ -1,4 +1,4 @@
-// Jobs 13-15: upgrades and balls bought with diamonds, the chosen ball, diamonds for an ad.
+// Upgrades and balls bought with diamonds, the chosen ball, diamonds for an ad.
 using UnityEngine;
 using Xunit;
 

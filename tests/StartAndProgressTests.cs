@@ -1,4 +1,4 @@
-// Jobs 1-5, 19 and 20: the start screen, kept progress, settings, themes, levels, hints, screenshot.
+// The start screen, kept progress, settings, themes, levels, hints, screenshot.
 using System.IO;
 using UnityEngine;
 using Xunit;
