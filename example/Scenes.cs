@@ -77,14 +77,12 @@ public static class Scenes
         Set(pattern, "_ShadowTexture", new Texture2D(1, 1));
 
         // ---- singletons, before the UI and the player ----
-        GameObject prefabRoot = Root("PrefabController");
-        PrefabController prefabController = prefabRoot.AddComponent<PrefabController>();
+        PrefabController prefabController = Root("PrefabController").AddComponent<PrefabController>();
         GameObject world = Prefab("World");
         world.AddComponent<World>();
         Set(prefabController, "_World", world);
         Set(prefabController, "_ArtificialBall", PlayerBallObject(Prefab("ArtificialBall"), true));
-        GameObject hit = Effect("WallHit", typeof(BallParticleHitController));
-        Set(prefabController, "_PlayerBallWallHitVisualEffect", hit);
+        Set(prefabController, "_PlayerBallWallHitVisualEffect", Effect("WallHit", typeof(BallParticleHitController)));
         Set(prefabController, "_ComboLevel", new[] { Effect("Combo1"), Effect("Combo2"), Effect("Combo3") });
         Set(prefabController, "_Exit", Exit(Prefab("Exit")).gameObject);
         Set(prefabController, "_NextRoomParticle", Prefab("NextRoomParticle"));
@@ -118,8 +116,7 @@ public static class Scenes
         Root("PoolingController").AddComponent<PoolingController>();
         Root("EventSystem").AddComponent<EventSystem>();
         PlayerTutorial tutorial = Root("PlayerTutorial").AddComponent<PlayerTutorial>();
-        GameObject socialRoot = Root("SocialManager");
-        SocialManager social = socialRoot.AddComponent<SocialManager>();
+        SocialManager social = Root("SocialManager").AddComponent<SocialManager>();
         Root("AdManager").AddComponent<AdManager>();
 
         // ---- UI ----
