@@ -54,7 +54,7 @@ public static class Scenes
             themes[t] = Asset<ThemeScriptable>(themeNames[t], "_ThemeName", themeNames[t], "_ThemeDescription", themeNames[t],
                 "_ThemeWallColors", new[] { themeColors[t] }, "_DestructiblePattern", new[] { Destructibles(t) },
                 "_Levels", themeLevels, "_TowerPrefab", Tower(t), "_RoomButtonsColor", themeColors[t],
-                "_ThemeGatewayRequirementType", (ThemeGatewayRequirementType)0);
+                "_ThemeGatewayRequirementType", ThemeGatewayRequirementType.starsRequired);
         }
 
         PlayerUpgradeScriptable[] globals =
