@@ -23,12 +23,12 @@ public static class Clips
     // states: name, clip, name, clip, ...
     public static RuntimeAnimatorController Controller(string entry, params object[] states)
     {
-        RuntimeAnimatorController c = new RuntimeAnimatorController { name = "Controller", EntryState = entry };
+        RuntimeAnimatorController controller = new RuntimeAnimatorController { name = "Controller", EntryState = entry };
         for (int i = 0; i < states.Length; i += 2)
         {
-            c.States[(string)states[i]] = (AnimationClip)states[i + 1];
+            controller.States[(string)states[i]] = (AnimationClip)states[i + 1];
         }
-        return c;
+        return controller;
     }
 
     public static Animator Anim(GameObject go, string entry, params object[] states)
