@@ -328,27 +328,27 @@ public class PlayerBall : MonoBehaviour {
 			Vector3 rng = new Vector3 (Random.Range (-1f, 1f), Random.Range (-1f, 1f), Random.Range (-1f, 1f));
 			rng = rng.normalized * STANDARD_EXPLOSION_VELOCITY_MODIFIER * 1.5f;
 			_BallRigidbody.AddForce (rng, ForceMode.Impulse);
-			GameObject tmp = Instantiate (PrefabController.ArtificialBall, transform.position, transform.rotation) as GameObject;
+			GameObject tmp = Instantiate (PrefabController.ArtificialBall, transform.position, transform.rotation);
 			PlayerBall tmpBall = tmp.GetComponent<PlayerBall> ();
 			tmpBall.CopyVelocityFrom (this);
 			tmpBall.ClusterBomb (4f, 0.5f, true);
 			for (int i = 0; i < PlayerUpgradesController.Current_Clone_AdditionalClones ().UpgradeAmountInt; i++) {
-				tmp = Instantiate (PrefabController.ArtificialBall, transform.position, transform.rotation) as GameObject;
+				tmp = Instantiate (PrefabController.ArtificialBall, transform.position, transform.rotation);
 				tmpBall = tmp.GetComponent<PlayerBall> ();
 				tmpBall.CopyVelocityFrom (this);
 				tmpBall.ClusterBomb (4f, 0.5f, true);
 			}
 		} else if (_ballSpecialType == BallSpecialType.cluster) {
-			GameObject tmpMesh = Instantiate (PrefabController.Balls [UI.instance.CurrentBall].VisualEffects [1], transform.position, transform.rotation) as GameObject;
+			GameObject tmpMesh = Instantiate (PrefabController.Balls [UI.instance.CurrentBall].VisualEffects [1], transform.position, transform.rotation);
 			Vector3 rng = new Vector3 (Random.Range (-1f, 1f), Random.Range (-1f, 1f), Random.Range (-1f, 1f));
 			rng = rng.normalized * STANDARD_EXPLOSION_VELOCITY_MODIFIER * 1.5f;
 			_BallRigidbody.AddForce (rng, ForceMode.Impulse);
-			GameObject tmp = Instantiate (PrefabController.ArtificialBall, transform.position, transform.rotation) as GameObject;
+			GameObject tmp = Instantiate (PrefabController.ArtificialBall, transform.position, transform.rotation);
 			PlayerBall tmpBall = tmp.GetComponent<PlayerBall> ();
 			tmpBall.CopyVelocityFrom (this);
 			tmpBall.ClusterBomb (2f);
 			for (int i = 0; i < PlayerUpgradesController.Current_Clone_AdditionalClones ().UpgradeAmountInt; i++) {
-				tmp = Instantiate (PrefabController.ArtificialBall, transform.position, transform.rotation) as GameObject;
+				tmp = Instantiate (PrefabController.ArtificialBall, transform.position, transform.rotation);
 				tmpBall = tmp.GetComponent<PlayerBall> ();
 				tmpBall.CopyVelocityFrom (this);
 				tmpBall.ClusterBomb (3f, 2f);
@@ -374,19 +374,19 @@ public class PlayerBall : MonoBehaviour {
 		} else if (_ballSpecialType == BallSpecialType.inferno) {
 			_BallRigidbody.AddForce (transform.forward * PlayerBall.STANDARD_EXPLOSION_VELOCITY_MODIFIER * 2, ForceMode.Impulse);
 			_BallRigidbody.velocity *= 1.5f;
-			GameObject tmp = Instantiate (PrefabController.Inferno, transform.position, transform.rotation) as GameObject;
+			GameObject tmp = Instantiate (PrefabController.Inferno, transform.position, transform.rotation);
 			tmp.transform.SetParent (transform, true);
 			tmp.transform.Rotate (new Vector3 (180, 0, 0));
-			GameObject tmpMesh = Instantiate (PrefabController.Balls [UI.instance.CurrentBall].VisualEffects [0], tmp.transform.position, tmp.transform.rotation) as GameObject;
+			GameObject tmpMesh = Instantiate (PrefabController.Balls [UI.instance.CurrentBall].VisualEffects [0], tmp.transform.position, tmp.transform.rotation);
 			tmpMesh.transform.SetParent (tmp.transform, true);
-			tmpMesh = Instantiate (PrefabController.Balls [UI.instance.CurrentBall].VisualEffects [1], tmp.transform.position, tmp.transform.rotation) as GameObject;
+			tmpMesh = Instantiate (PrefabController.Balls [UI.instance.CurrentBall].VisualEffects [1], tmp.transform.position, tmp.transform.rotation);
 			tmpMesh.transform.SetParent (tmp.transform, true);
 			Destroy (tmp, INFERNO_WHOLE_LENGTH + PlayerUpgradesController.Current_SpecialLengthModifier ().UpgradeAmountFloat);
 			for (int i = 0; i < PlayerUpgradesController.Current_Inferno_AdditionalFlames ().UpgradeAmountInt; i++) {
-				tmp = Instantiate (PrefabController.Inferno, transform.position, transform.rotation) as GameObject;
+				tmp = Instantiate (PrefabController.Inferno, transform.position, transform.rotation);
 				tmp.transform.SetParent (transform, true);
 				tmp.transform.Rotate (new Vector3 (180 + (90 * (i + 1)), 0, 0));
-				tmpMesh = Instantiate (PrefabController.Balls [UI.instance.CurrentBall].VisualEffects [1], tmp.transform.position, tmp.transform.rotation) as GameObject;
+				tmpMesh = Instantiate (PrefabController.Balls [UI.instance.CurrentBall].VisualEffects [1], tmp.transform.position, tmp.transform.rotation);
 				tmpMesh.transform.SetParent (tmp.transform, true);
 				Destroy (tmp, INFERNO_WHOLE_LENGTH + PlayerUpgradesController.Current_SpecialLengthModifier ().UpgradeAmountFloat);
 			}
@@ -409,9 +409,9 @@ public class PlayerBall : MonoBehaviour {
 	}
 
 	private IEnumerator TornadoCoroutine (float timeToLast) {
-		GameObject tmp = Instantiate (PrefabController.Tornado, transform.position, Quaternion.identity) as GameObject;
+		GameObject tmp = Instantiate (PrefabController.Tornado, transform.position, Quaternion.identity);
 		Destroy (tmp, timeToLast);
-		GameObject tmpMesh = Instantiate (PrefabController.Balls [UI.instance.CurrentBall].VisualEffects [1], tmp.transform.position, tmp.transform.rotation) as GameObject;
+		GameObject tmpMesh = Instantiate (PrefabController.Balls [UI.instance.CurrentBall].VisualEffects [1], tmp.transform.position, tmp.transform.rotation);
 		tmpMesh.transform.SetParent (tmp.transform, true);
 		tmp.transform.SetParent (transform, true);
 		_BallRigidbody.velocity = Vector3.zero;
@@ -444,7 +444,7 @@ public class PlayerBall : MonoBehaviour {
 	private IEnumerator GrowSpecialCoroutine (float scaleModifier, float timeToLast) {
 		BasicSpecial (2f);
 		Vector3 targetScale = _StartScale * scaleModifier;
-		GameObject tmp = Instantiate (PrefabController.Balls [UI.instance.CurrentBall].VisualEffects [1], transform.position, Quaternion.identity) as GameObject;
+		GameObject tmp = Instantiate (PrefabController.Balls [UI.instance.CurrentBall].VisualEffects [1], transform.position, Quaternion.identity);
 		tmp.transform.localScale = targetScale;
 		tmp.transform.SetParent (transform, true);
 		Destroy (tmp, timeToLast);
@@ -466,7 +466,7 @@ public class PlayerBall : MonoBehaviour {
 
 	private IEnumerator BlackHoleCoroutine (float range, float timeToLast, float force) {
 		transform.rotation = Quaternion.identity;
-		GameObject tmp = Instantiate (PrefabController.Balls [UI.instance.CurrentBall].VisualEffects [1], transform.position, Quaternion.identity) as GameObject;
+		GameObject tmp = Instantiate (PrefabController.Balls [UI.instance.CurrentBall].VisualEffects [1], transform.position, Quaternion.identity);
 		tmp.transform.localScale = Vector3.one * range;
 		tmp.transform.SetParent (transform, true);
 		Destroy (tmp, timeToLast);
@@ -491,7 +491,7 @@ public class PlayerBall : MonoBehaviour {
 	}
 
 	private IEnumerator TentaclePlantCoroutine (float range, float timeToLast, float force) {
-		GameObject tmp = Instantiate (PrefabController.Balls [UI.instance.CurrentBall].VisualEffects [1], transform.position, Quaternion.identity) as GameObject;
+		GameObject tmp = Instantiate (PrefabController.Balls [UI.instance.CurrentBall].VisualEffects [1], transform.position, Quaternion.identity);
 		tmp.transform.localScale = Vector3.one * range;
 		tmp.transform.SetParent (transform, true);
 		Destroy (tmp, timeToLast);
@@ -538,15 +538,15 @@ public class PlayerBall : MonoBehaviour {
 	}
 
 	private IEnumerator SpawnWaveCoroutine (int times, float waveTime) {
-		GameObject tmp = Instantiate (PrefabController.Wave, transform.position, transform.rotation) as GameObject;
+		GameObject tmp = Instantiate (PrefabController.Wave, transform.position, transform.rotation);
 		tmp.transform.rotation = Quaternion.identity;
-		GameObject tmpMesh = Instantiate (PrefabController.Balls [UI.instance.CurrentBall].VisualEffects [1], tmp.transform.position, tmp.transform.rotation) as GameObject;
+		GameObject tmpMesh = Instantiate (PrefabController.Balls [UI.instance.CurrentBall].VisualEffects [1], tmp.transform.position, tmp.transform.rotation);
 		tmpMesh.transform.SetParent (tmp.transform, true);
 		yield return new WaitForSeconds (waveTime);
 		for (int i = 1; i < times; i++) {
-			tmp = Instantiate (PrefabController.Wave, transform.position, transform.rotation) as GameObject;
+			tmp = Instantiate (PrefabController.Wave, transform.position, transform.rotation);
 			tmp.transform.Rotate (new Vector3 (Random.Range (-90, 90), Random.Range (-90, 90), Random.Range (-90, 90)));
-			tmpMesh = Instantiate (PrefabController.Balls [UI.instance.CurrentBall].VisualEffects [1], tmp.transform.position, tmp.transform.rotation) as GameObject;
+			tmpMesh = Instantiate (PrefabController.Balls [UI.instance.CurrentBall].VisualEffects [1], tmp.transform.position, tmp.transform.rotation);
 			tmpMesh.transform.SetParent (tmp.transform, true);
 			yield return new WaitForSeconds (waveTime);
 		}
@@ -561,9 +561,9 @@ public class PlayerBall : MonoBehaviour {
 
 	private IEnumerator StormCoroutine (int number, float timeBetweenLightnings) {
 		for (int i = 0; i < number; i++) {
-			GameObject tmp = Instantiate (PrefabController.Lightning, transform.position, transform.rotation) as GameObject;
+			GameObject tmp = Instantiate (PrefabController.Lightning, transform.position, transform.rotation);
 			tmp.transform.Rotate (new Vector3 (Random.Range (0, 360), Random.Range (0, 360), Random.Range (0, 360)));
-			GameObject tmpMesh = Instantiate (PrefabController.Balls [UI.instance.CurrentBall].VisualEffects [1], tmp.transform.position, tmp.transform.rotation) as GameObject;
+			GameObject tmpMesh = Instantiate (PrefabController.Balls [UI.instance.CurrentBall].VisualEffects [1], tmp.transform.position, tmp.transform.rotation);
 			tmpMesh.transform.SetParent (tmp.transform, true);
 			tmp.transform.localScale *= 1f + PlayerUpgradesController.Current_Lightning_Size ().UpgradeAmountFloat;
 			Destroy (tmp, timeBetweenLightnings * 2);
@@ -576,12 +576,12 @@ public class PlayerBall : MonoBehaviour {
 
 	void BasicSpecial (float explosionRadius, GameObject visualEffect = null) {
 		if (visualEffect != null) {
-			GameObject tmp = Instantiate (visualEffect, transform.position, Quaternion.identity) as GameObject;
+			GameObject tmp = Instantiate (visualEffect, transform.position, Quaternion.identity);
 			tmp.transform.localScale = Vector3.one * explosionRadius; 
 			StandardExplosion (explosionRadius, transform.position, false);
 		} else if (PrefabController.Balls [UI.instance.CurrentBall].VisualEffects.Length > 0) {
 			if (PrefabController.Balls [UI.instance.CurrentBall].VisualEffects [0] != null) {
-				GameObject tmp = Instantiate (PrefabController.Balls [UI.instance.CurrentBall].VisualEffects [0], transform.position, Quaternion.identity) as GameObject;
+				GameObject tmp = Instantiate (PrefabController.Balls [UI.instance.CurrentBall].VisualEffects [0], transform.position, Quaternion.identity);
 				tmp.transform.localScale = Vector3.one * explosionRadius;
 				StandardExplosion (explosionRadius, transform.position, false);
 			} else {
@@ -602,7 +602,7 @@ public class PlayerBall : MonoBehaviour {
 		int tmpEnemyHit = 0;
 		UI.instance.PlaySound (AudioClipsSingleton.SpecialSounds [Random.Range (0, AudioClipsSingleton.SpecialSounds.Length)]);
 		if (visualEffect) {
-			GameObject tmp = Instantiate (PrefabController.BallSpecialExplosionVisualEffect, center, Quaternion.identity) as GameObject;
+			GameObject tmp = Instantiate (PrefabController.BallSpecialExplosionVisualEffect, center, Quaternion.identity);
 			tmp.transform.localScale = Vector3.one * explosionRadius;
 		}
 		Collider[] enemiesHit = Physics.OverlapSphere (center, explosionRadius, _DestructiblesMask);
@@ -893,7 +893,7 @@ public class PlayerBall : MonoBehaviour {
 			_ballMesh.transform.SetParent (_BallInstanceTransformParentAddon, true);
 			_ballMesh.transform.localPosition = Vector3.zero;
 		}
-		GameObject meshObj = Instantiate (PrefabController.Balls [UI.instance.CurrentBall].BallMesh, transform.position, transform.rotation) as GameObject;
+		GameObject meshObj = Instantiate (PrefabController.Balls [UI.instance.CurrentBall].BallMesh, transform.position, transform.rotation);
 		meshObj.transform.SetParent (_BallInstanceTransformParentMain, true);
 		meshObj.transform.localPosition = Vector3.zero;
 		meshObj.transform.localRotation = Quaternion.identity;
@@ -924,9 +924,9 @@ public class PlayerBall : MonoBehaviour {
 				rng++;
 				rng %= PrefabController.Balls.Length;
 			}
-			meshObj = Instantiate (PrefabController.Balls [rng].BallMesh, transform.position, transform.rotation) as GameObject;
+			meshObj = Instantiate (PrefabController.Balls [rng].BallMesh, transform.position, transform.rotation);
 		} else {
-			meshObj = Instantiate (PrefabController.Balls [UI.instance.CurrentBall].BallMesh, transform.position, transform.rotation) as GameObject;
+			meshObj = Instantiate (PrefabController.Balls [UI.instance.CurrentBall].BallMesh, transform.position, transform.rotation);
 		}
 		meshObj.transform.SetParent (transform, true);
 		meshObj.transform.localScale = Vector3.one;
@@ -935,7 +935,7 @@ public class PlayerBall : MonoBehaviour {
 			if (_nextRoomParticle != null) {
 				Destroy (_nextRoomParticle.gameObject);
 			}
-			_nextRoomParticle = Instantiate (PrefabController.NextRoomParticle, transform.position, transform.rotation) as GameObject;
+			_nextRoomParticle = Instantiate (PrefabController.NextRoomParticle, transform.position, transform.rotation);
 			_nextRoomParticle.transform.SetParent (transform, true);
 			_nextRoomParticle.SetActive (false); 
 			_ballMesh.MainBall (_isInsideRoom);
